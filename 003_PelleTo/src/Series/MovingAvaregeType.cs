@@ -1,0 +1,12 @@
+namespace PelleTo.Series
+{
+    /// <summary>
+    /// Moving-average kinds: exponential, simple and weighted.
+    /// </summary>
+    public enum MovingAvaregeType
+    {
+        EMA,
+        SMA,
+        WMA
+    }
+}
