@@ -24,7 +24,7 @@ namespace BrataTia.ApplicationMessaging
 
     public abstract class ApplicationMessageBase : IMessage
     {
-        protected const string URL = "http://www.brokerage.example/integration/support/";
+        protected static readonly string URL = System.Configuration.ConfigurationManager.AppSettings["reportServerUrl"] ?? "http://www.brokerage.example/integration/support/";
         protected string application, description, hash, type;
         protected readonly Encoding encoding = Encoding.UTF8;
 

@@ -38,7 +38,7 @@ namespace PelleTo
                 arealist.Add(parent.Area);
             foreach (PelleTo.Series.ISeriesNode child in parent.Children)
             {
-                if (child.DrawInArea == PelleTo.Series.AvailableDrawInAreaType.Base)
+                if (child.DrawInArea == PelleTo.Series.AvailableDrawInAreaType.ParentOrPrivateArea)
                     Fill(child);
             }
         }
@@ -107,14 +107,14 @@ namespace PelleTo
                 }
                 FillRelative(bigboss, false);
             }
-            else if (selectedser.DrawInArea == PelleTo.Series.AvailableDrawInAreaType.Base)
+            else if (selectedser.DrawInArea == PelleTo.Series.AvailableDrawInAreaType.ParentOrPrivateArea)
             {
                 // Base series climb only while the node is drawn in Base, so the search starts at
                 // the first non-Base ancestor or the root.
                 PelleTo.Series.ISeriesNode bigboss = parentser;
                 while (bigboss.Parent != null)
                 {
-                    if (bigboss.DrawInArea != PelleTo.Series.AvailableDrawInAreaType.Base)
+                    if (bigboss.DrawInArea != PelleTo.Series.AvailableDrawInAreaType.ParentOrPrivateArea)
                         break;
                     else
                         bigboss = bigboss.Parent;

@@ -172,12 +172,13 @@ namespace PelleTo
         {
             foreach (var x in SecondaryCharts)
             {
-                // Each data series is cast by its type before Clear. Sub-charts expect only OHLC
-                // or XY series.
+                // Each data series is cast by its type before Clear.
                 foreach (var d in x.ChartControl.RenderableSeries)
                 {
                     if (d.DataSeries.DataSeriesType == Abt.Controls.SciChart.Model.DataSeries.DataSeriesType.Ohlc)
                         (d.DataSeries as Abt.Controls.SciChart.Model.DataSeries.OhlcDataSeries<DateTime, double>).Clear();
+                    else if (d.DataSeries.DataSeriesType == Abt.Controls.SciChart.Model.DataSeries.DataSeriesType.Xyy)
+                        (d.DataSeries as Abt.Controls.SciChart.Model.DataSeries.XyyDataSeries<DateTime, double>).Clear();
                     else
                         (d.DataSeries as Abt.Controls.SciChart.Model.DataSeries.XyDataSeries<DateTime, double>).Clear();
                 }

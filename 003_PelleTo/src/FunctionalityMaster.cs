@@ -672,8 +672,6 @@ namespace PelleTo
         //Обработчик события создания Текстовой аннотации
         private void AnnotationCreater_TextAnnotationCreated(object sender, EventArgs e)
         {
-            // Text annotations get no context menu here, unlike the other shapes, so they cannot
-            // be deleted or copied through a right-click.
             var textAnnotation = (sender as AnnotationCreationModifier).Annotation as AnnotationBase;
             TextAnnotation st = textAnnotation as TextAnnotation;
             if (st != null)
@@ -687,6 +685,7 @@ namespace PelleTo
                 st.IsEditable = true;
                 st.CanEditText = true;
             }
+            AddContextMenuToAnnotation(textAnnotation);
             // Mouse capture is released before modifiers are switched, otherwise the new modifier
             // would not receive mouse input.
             textAnnotation.ReleaseMouseCapture();

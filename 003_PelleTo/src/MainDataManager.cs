@@ -222,11 +222,12 @@ namespace PelleTo
             {
                 // When a new candle starts, trailing series are cleared both on the chart and in
                 // their data nodes so they can be drawn again for the new bar.
-                foreach (ChartSeries s in Manager.PriceChart.Series.Where(s => s.DataNode.trailing))
-                {
-                    ((Abt.Controls.SciChart.Model.DataSeries.XyDataSeries<System.DateTime, double>)Manager.PriceChart.chartControl.RenderableSeries[s.index].DataSeries).Clear();
-                    s.DataNode.Clear();
-                }
+                foreach (ChartArea area in new[] { Manager.PriceChart }.Concat(Manager.SecondaryCharts))
+                    foreach (ChartSeries s in area.Series.Where(s => s.DataNode.trailing))
+                    {
+                        ((Abt.Controls.SciChart.Model.DataSeries.XyDataSeries<System.DateTime, double>)area.chartControl.RenderableSeries[s.index].DataSeries).Clear();
+                        s.DataNode.Clear();
+                    }
                 MainData.Add(new Candle(timeFrame));
                 last++;
                 flag = true;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -346,9 +347,9 @@ namespace PelleTo
                     Name = "Band",
                     Style = ViewSeriesStyle.Band
                 };
-                // Adds a Band entry each time a band series is selected. The constructor already
-                // added one, so repeated selections leave more than one Band entry in the list.
-                StyleComboBox.Items.Add(item);
+                // A Band entry is added only when the list has none yet.
+                if (!StyleComboBox.Items.OfType<OtherParamControlStyleItem>().Any(i => i.Name == "Band"))
+                    StyleComboBox.Items.Add(item);
                 ColorPicker3.Visibility = Visibility.Visible;
                 ColorPicker4.Visibility = Visibility.Visible;
                 ColorPicker5.Visibility = Visibility.Visible;

@@ -28,7 +28,7 @@ namespace PelleTo
         {
             ParentSelectTreeBox.Items.Clear();
 
-            if (s.BasedOn == BasedOnSeriesType.Continues)
+            if (s.BasedOn == BasedOnSeriesType.SingleSeries)
             {
                 TreeViewItem priceItemChart = new TreeViewItem();
                 priceItemChart.Header = Manager.PriceChart.Name;

@@ -76,6 +76,9 @@ namespace PelleTo
             // This is the only colour in the theme that is not grey.
             ScrollBacground = new Color { A = 156, R = 135, G = 205, B = 235, ScA = 0.6117647f, ScR = 0.24228112f, ScG = 0.61049557f, ScB = 0.8307699f };
             ScrollNonSelectedAreaColor = new Color { A = 142, R = 56, G = 56, B = 56, ScA = 0.5568628f, ScR = 0.039546236f, ScG = 0.039546236f, ScB = 0.039546236f };
+
+            // The crosshair and rollover lines, as in the theme these defaults match ("Затмение").
+            ModifierColor = Colors.White;
         }
     }
 }

@@ -66,7 +66,7 @@ namespace SysaNo
                              // The key is split at its first ':' into board and code. The chart
                              // opens as daily, and Deserialize then restores its saved state. Keys
                              // whose security is unknown on this connection are skipped.
-                             var window = OpenChart(c.Key.Substring(0, c.Key.IndexOf(":")), c.Key.Substring(c.Key.IndexOf(":") + 1), TimeFrameType.D, false, true);
+                             var window = OpenChart(c.Key.Substring(0, c.Key.IndexOf(":")), c.Key.Substring(c.Key.IndexOf(":") + 1), TimeFrameType.d1, false, true);
                              if (window != null)
                              {
                                  window.Deserialize(charts);

@@ -14,7 +14,6 @@ using SysaNo.Errors;
 using System.ComponentModel;
 using SysaNo.Sound;
 using NAudio.Wave;
-using OggDecoder.Decoder;
 
 namespace SysaNo
 {
@@ -96,7 +95,8 @@ namespace SysaNo
             InitSlots(_publicKeyFileName);
             orderDel = new OrderDeletionMgr(this, false);
             stopOrderDel = new OrderDeletionMgr(this, true);
-            chartManager = new ChartManager(this);
+            try { chartManager = newChartManager(); }
+            catch (TypeLoadException ex) { logger.Warn("Charts are off (no WPF here): {0}", ex.Message); }
             closingOrders = new ClosingOrdersList(this);
             automatics = new Automatics(this);
             holdingList.onUpdate += automatics.onHoldingUpdate;
@@ -179,10 +179,14 @@ namespace SysaNo
         public event Action evhAccountAssigned;
         #endregion
         
+        // Kept apart so that a missing WPF fails only this call, not the compilation of the constructor.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private ChartManager newChartManager() { return new ChartManager(this); }
+
         public ChartManager ChartManager
         {
             get { return chartManager; }
-            set { chartManager = value; }
+            set { chartManager = value; chartManager?.ChangeOwner(this); }
         }
         public int ServerTimeZoneOffset { get { return serverTimeZoneOffset; } }
 
@@ -289,7 +293,7 @@ namespace SysaNo
 
             if (IsDisconnectPossible)
             {
-                chartManager.Shutdown();
+                chartManager?.Shutdown();
                 slot.Disconnect();
             }
 
@@ -536,7 +540,7 @@ namespace SysaNo
                     evhSynchronizedSync(sender, e);
 
                 checkAutomaticsStartupStatus(nonzeroSec);
-                chartManager.DeserializeWindows();
+                chartManager?.DeserializeWindows();
             }, null);
         }
 
@@ -1183,7 +1187,7 @@ namespace SysaNo
                             long orderNo;
                             string errMsg;
                             string _mktLim;
-                            if(exitMode == AutomaticsModeParams.T_ExitMode.EM_MARKET_PRICE)
+                            if(exitMode == AutomaticsModeParams.T_ExitMode.Market)
                                 { _mktLim = "M"; }
                             else
                                 { _mktLim = "L"; }

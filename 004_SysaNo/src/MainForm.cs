@@ -231,9 +231,9 @@ namespace SysaNo
             timerAllTradesLoad.Start();
 
             // The chart manager is moved to the new connection before the old one is shut down, so
-            // the old shutdown never owns it.
+            // the old shutdown never owns it. (The setter hands it over: a call on the chart manager
+            // here would fail this whole method where WPF is missing.)
             if (connection != null) {
-                connection.ChartManager.ChangeOwner(conn);
                 conn.ChartManager = connection.ChartManager;
                 connection.shutdown(true);
                 connection = null;
@@ -1128,7 +1128,7 @@ namespace SysaNo
             }
             // With an empty list, no chart is opened.
             if (holding.Count > n) {
-                connection.ChartManager.OpenChart(holding[n].SecBoard, holding[n].SecCode, TimeFrameType.tfOneHour, connection.Synchronized, false);
+                connection.ChartManager?.OpenChart(holding[n].SecBoard, holding[n].SecCode, TimeFrameType.h1, connection.Synchronized, false);
             }
         }
 

@@ -167,7 +167,7 @@ namespace SysaNo
                         }
                         // The transaction slot is preferred whenever it is connected; otherwise
                         // the general slot is used.
-                        Atentis.Connection.Slot slot = (connection.TransSlot.State == Atentis.Connection.SlotState.CONNECTED ? connection.TransSlot : connection.Slot);
+                        Atentis.Connection.Slot slot = (connection.TransSlot.State == Atentis.Connection.SlotState.Connected ? connection.TransSlot : connection.Slot);
                         logger.Trace("before deleting order, using {0}, stop = {1}", slot == connection.TransSlot ? "transSlot" : "slot", isStop);
                         int res = isStop ? slot.DeleteStopOrder(orderno, ref resMsg) : slot.DeleteOrder(orderno, ref resMsg);
                         logger.Debug("Order #{0} deletion result = {1}:'{2}'", orderno, res, resMsg);

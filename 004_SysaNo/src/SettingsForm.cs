@@ -211,8 +211,8 @@ namespace SysaNo
         {
             soundsGridView.Rows.Clear();
 
-            // SE_TotalCount is the end marker and gets no row.
-            for (T_SoundedEvent i = T_SoundedEvent.SE_NewMessageReceived; i < T_SoundedEvent.SE_TotalCount; i++)
+            // SE_Count is the end marker and gets no row.
+            for (T_SoundedEvent i = T_SoundedEvent.SE_NewMessageReceived; i < T_SoundedEvent.SE_Count; i++)
             {
                 soundsGridView.Rows.Add(new object[] { 
                         SoundEngine.commandPrintableNames[i],
@@ -306,7 +306,7 @@ namespace SysaNo
             // stored as null.
             audioSettings.sounds = new SerializableDictionary<T_SoundedEvent, string>();
 
-            for (T_SoundedEvent i = T_SoundedEvent.SE_NewMessageReceived; i < T_SoundedEvent.SE_TotalCount; i++)
+            for (T_SoundedEvent i = T_SoundedEvent.SE_NewMessageReceived; i < T_SoundedEvent.SE_Count; i++)
             {
                 if (SoundEngine.currentSchema.CommandSounds[i] != null)
                 {
@@ -459,7 +459,7 @@ namespace SysaNo
             // Previews still playing are stopped so they don't continue after the dialog is gone.
             if (SoundEngine.EnableAudio)
             {
-                for (T_SoundedEvent i = T_SoundedEvent.SE_NewMessageReceived; i < T_SoundedEvent.SE_TotalCount; i++)
+                for (T_SoundedEvent i = T_SoundedEvent.SE_NewMessageReceived; i < T_SoundedEvent.SE_Count; i++)
                 {
                     if (SoundEngine.MusicPlayers[i] != null &&
                         SoundEngine.MusicPlayers[i].State == NAudio.Wave.PlaybackState.Playing)

@@ -35,7 +35,7 @@ namespace UpdateLib
         public static event UnzipProgressDelegate UnzipProgress;
         public static event UnzipArchiveEndedDelegate UnzipArchiveEnded;
 
-        private static readonly Uri updateServerRoot = new Uri("http://updates.example:7800/integration/updater/");
+        private static readonly Uri updateServerRoot = new Uri(System.Configuration.ConfigurationManager.AppSettings["updateServerUrl"] ?? "http://updates.example:7800/integration/updater/");
         private static readonly Encoding updateServerEncoding = Encoding.GetEncoding(1251);
         private static readonly Encoding localEncoding = Encoding.UTF8;
         private static readonly String protocolVersion = "1.0";
@@ -63,6 +63,7 @@ namespace UpdateLib
             WebResponse resp = req.GetResponse();
             StreamReader sr = new System.IO.StreamReader(resp.GetResponseStream(), updateServerEncoding);
             String respText = sr.ReadToEnd();
+            resp.Close();
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(respText);

@@ -93,7 +93,7 @@ namespace UpdateLib
 			if (KillProcessPhaseStarted != null)
 				KillProcessPhaseStarted();
 
-			foreach (Process process in Process.GetProcesses().Where(x => x.ProcessName == Path.GetFileNameWithoutExtension(applicationPath)))
+			foreach (Process process in Process.GetProcesses().Where(x => x.ProcessName == Path.GetFileNameWithoutExtension(applicationPath) || runsUnderMono(x, applicationPath)))
 			{
 				if (KillProcess != null)
 					KillProcess(process.Id);
@@ -104,6 +104,18 @@ namespace UpdateLib
 
 			if (KillProcessPhaseEnded != null)
 				KillProcessPhaseEnded();
+		}
+
+		// Under Mono a program's process takes the runtime's name ("mono-sgen"); the exe it runs is
+		// the first argument after the runtime's options on its command line.
+		private static bool runsUnderMono(Process process, string applicationPath)
+		{
+			try
+			{
+				return process.ProcessName.StartsWith("mono") && Path.GetFileName(File.ReadAllText("/proc/" + process.Id + "/cmdline")
+					.Split('\0').Skip(1).FirstOrDefault(a => !a.StartsWith("-"))) == Path.GetFileName(applicationPath);
+			}
+			catch (Exception) { return false; }
 		}
 
 		private static void CleanupApplicationDir(string appDirectory)
@@ -145,7 +157,7 @@ namespace UpdateLib
 			try
 			{
 				killAllUpdateeProcesses(applicationPath);
-				string appDirectory = Path.GetDirectoryName(applicationPath) + "\\";
+				string appDirectory = Path.GetDirectoryName(applicationPath) + Path.DirectorySeparatorChar;
 
 				CleanupApplicationDir(appDirectory);
 

@@ -2,7 +2,6 @@ using System;
 
 namespace PelleTo.Series
 {
-    public enum MovingAvaregeType { SMA, EMA, WMA };
     [Serializable]
 	public class SeriesParametr
 	{

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using SysaNo;
+using Xunit;
+
+namespace SuiteTests
+{
+    // The order book window (OrderbookForm) on a terminal Connection to the trading stand-in, set
+    // up as MainForm does; the test thread is the window's UI thread and pumps its messages.
+    public class OrderbookTests
+    {
+        static void waitFor(Func<bool> condition)
+        {
+            DateTime until = DateTime.Now.AddSeconds(15);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < until, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        sealed class Window : IDisposable
+        {
+            public readonly OrderbookForm Form;
+            public readonly Connection Conn;
+            public readonly OrderbookControl Book;
+
+            public Window(int port)
+            {
+                Config.instance = new Config();
+                Config.instance.tradingSettings.useTransactionalConnection = false;
+                Config.instance.selectedSecuritiesDict["L01-00000F01"] = new List<SelectedSecurityInfo> {
+                    new SelectedSecurityInfo { SecBoard = "TQBR", SecCode = "SBER", ShortName = "Сбербанк" } };
+                ChartConfig.instance = new ChartConfig();
+                Form = new OrderbookForm(true);
+                Form.Show();
+                var ctx = new WindowsFormsSynchronizationContext();
+                SynchronizationContext.SetSynchronizationContext(ctx);
+                typeof(Program).GetField("syncCtx", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ctx);
+                Conn = new Connection(null, "127.0.0.1", port, "trader1", "pass1", "");
+                Conn.connect();
+                waitFor(() => Conn.Synchronized);
+                Form.initWindowSettings(null);
+                Form.assignConnection(Conn);
+                Form.switchToSecurity("SBER");
+                Book = (OrderbookControl)Form.Controls.Find("orderbookControl", true)[0];
+                waitFor(() => Math.Abs(Book.source.bestAskValue - 300.10) < 1e-6);
+            }
+
+            public OrderbookRow Row(double price)
+            {
+                var row = new OrderbookRow();
+                Book.source.fillRow(RowOf(price), ref row);
+                return row;
+            }
+
+            public int RowOf(double price)
+            {
+                var row = new OrderbookRow();
+                for (int i = 0; i < Book.source.numRows; i++)
+                {
+                    Book.source.fillRow(i, ref row);
+                    if (Math.Abs(row.Price - price) < 0.001)
+                        return i;
+                }
+                return -1;
+            }
+
+            // The price's row scrolled to the top, then a mouse press in the middle of its cell.
+            public void Click(double price, OrderbookColumnType column, MouseButtons button)
+            {
+                int h = (int)typeof(OrderbookControl).GetField("itemHeight", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Book);
+                ((VScrollBarDOM)Form.Controls.Find("scrollBar", true)[0]).Value = RowOf(price) * h;
+                OrderbookColumn col = Book.layout[column];
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] {
+                    new MouseEventArgs(button, 1, (col.x0 + col.x1) / 2, h + h / 2, 0) });
+            }
+
+            public int Position { get { return Conn.HoldingList.getHolding("TQBR", "SBER").curQuantity; } }
+
+            public void Dispose()
+            {
+                Form.Close();
+                Conn.Slot.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ClassicAndContinuousModels_FillRowsFromBookFrameAndOwnOrders()
+        {
+            var order = new OrderRecord { OrderNo = 1, Status = "O", BuySell = "B", SecBoard = "B", SecCode = "C", Price = 99.7, Quantity = 3, Balance = 3, ExtRef = "" };
+            var types = new Dictionary<IOrderbook, string>();
+            foreach (IOrderbook book in new IOrderbook[] { new ClassicOrderbook(), new ContinuousOrderbook() })
+            {
+                book.setSecurityInfo(0.1, 99.5, 100.5);
+                book.clearData();
+                book.addRow(1, OrderbookRowType.Bid, 99.8, 20);
+                book.addRow(2, OrderbookRowType.Bid, 99.9, 10);
+                book.addRow(3, OrderbookRowType.Ask, 100.1, 5);
+                book.addRow(4, OrderbookRowType.Ask, 100.3, 7);
+                book.endFrame();
+                bool recalc;
+                Assert.True(book.addOrUpdateOrderRow(order, true, false, out recalc));
+
+                var row = new OrderbookRow();
+                string s = "";
+                for (int i = 0; i < book.numRows; i++)
+                {
+                    book.fillRow(i, ref row);
+                    s += string.Format(" {0}{1}x{2}/{3}", row.RowType.ToString()[0], row.Price.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture), row.Volume, row.OrdersCount);
+                }
+                types[book] = s.Trim();
+                Assert.Equal(new[] { 99.9, 100.1 }, new[] { Math.Round(book.bestBidValue, 2), Math.Round(book.bestAskValue, 2) });
+            }
+            // The classic book shows quoted prices plus the own order's; the continuous one every
+            // price step, gaps taking the type of their side and Spread between the best quotes.
+            Assert.Equal(new[] {
+                "A100.3x7/0 A100.1x5/0 B99.9x10/0 B99.8x20/0 B99.7x0/3",
+                "A100.5x0/0 A100.4x0/0 A100.3x7/0 A100.2x0/0 A100.1x5/0 S100.0x0/0 B99.9x10/0 B99.8x20/0 B99.7x0/3 B99.6x0/0 B99.5x0/0" },
+                types.Values.ToArray());
+        }
+
+        [Fact]
+        public void ClicksInOrderColumns_PlaceLimitAndStopOrders_RightClicksCancelThem()
+        {
+            using (var w = new Window(17851))
+            {
+                w.Click(299.85, OrderbookColumnType.Orders, MouseButtons.Left);
+                waitFor(() => w.Row(299.85).OrdersCount == 1);
+                OrderRecord limit = w.Conn.OrdersTable.getAllOrders().Single();
+                Assert.Equal(new object[] { "B", "L", 299.85, 1 }, new object[] { limit.BuySell, limit.MktLimit, limit.Price, limit.Quantity });
+
+                w.Click(299.50, OrderbookColumnType.StopOrders, MouseButtons.Left);
+                waitFor(() => w.Row(299.50).StopOrdersCount == 1);
+                OrderRecord stop = w.Conn.StopOrdersTable.getAllOrders().Single();
+                Assert.Equal(new object[] { "S", 299.50, "O" }, new object[] { stop.BuySell, stop.AlertPrice, stop.Status });
+
+                w.Click(299.85, OrderbookColumnType.Orders, MouseButtons.Right);
+                w.Click(299.50, OrderbookColumnType.StopOrders, MouseButtons.Right);
+                waitFor(() => w.Row(299.85).OrdersCount == 0 && w.Row(299.50).StopOrdersCount == 0);
+                Assert.Equal("W", w.Conn.OrdersTable.getAllOrders().Single().Status);
+                Assert.Equal("W", w.Conn.StopOrdersTable.getAllOrders().Single().Status);
+            }
+        }
+
+        [Fact]
+        public void MarketBuyFills_HotkeyFlipsOnActiveBook_ClosePositionFlattens()
+        {
+            using (var w = new Window(17852))
+            {
+                w.Form.btnBuyAtMarket_Click(null, null);
+                waitFor(() => w.Position == 1);
+                waitFor(() => Math.Abs(w.Book.avgPosPrice - 300.10) < 1e-6);
+
+                // The hotkey commands act on Program.ActiveOrderbook, which MainForm sets on activation.
+                typeof(Program).GetMethod("initHotkeys", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                Program.ActiveOrderbook = w.Form;
+                Assert.True(KbHookHandler.kbCommands.Single(c => c.id == "reversePosition").action());
+                waitFor(() => w.Position == -1);
+                waitFor(() => Math.Abs(w.Book.avgPosPrice + 299.90) < 1e-6);
+
+                waitFor(() => w.Conn.ClosingOrders.AreAllOrdersExecuted());
+                w.Form.btnClosePositions_Click(null, null);
+                waitFor(() => w.Position == 0);
+                Assert.Equal(new[] { "B1", "S2", "B1" }, w.Conn.OrdersTable.getAllOrders().Select(o => o.BuySell + o.Quantity));
+            }
+        }
+    }
+}

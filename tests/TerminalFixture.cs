@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using LocalServers;
+using SysaNo;
+using Xunit;
+
+namespace SuiteTests
+{
+    [CollectionDefinition("Terminal")]
+    public class TerminalCollection : ICollectionFixture<Terminal> { }
+
+    // The terminal as a user starts it, shared by the tests of the "Terminal" collection: Program.Main
+    // runs in the test domain (which makes SysaNo.exe the entry assembly, as the program needs) on a UI
+    // thread of its own, on a fresh profile, with the local servers on the ports of the tests' App.config.
+    // A first start declines the licence agreement, which ends it; a second start accepts it through the
+    // form, connects from the connect dialog to the trading stand-in and selects every security of the
+    // first board when the main window asks. The tests begin behind the agreement.
+    public sealed class Terminal : IDisposable
+    {
+        public const string Login = "trader1", Password = "pass1";
+        public readonly string Profile = Path.Combine(Path.GetTempPath(), "sysano-" + Guid.NewGuid().ToString("N"));
+        public readonly HttpStandIn Http;
+        public readonly List<string> FormsSeenWhenDeclined = new List<string>();
+        public readonly List<string> FormsSeen = new List<string>();
+        public bool AcceptedAfterDecline;
+        internal MainForm MainForm;
+        readonly HashSet<Form> driven = new HashSet<Form>();
+        bool accept;
+        Exception failure;
+
+        public Terminal()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Profile);
+            // Started from its own folder, as users start it: UpdateManager loads updater/updateLib.dll from there.
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(Profile, "servers", "updates", "af", typeof(Program).Assembly.GetName().Version.ToString()));
+            Http = new HttpStandIn(Path.Combine(Profile, "servers"), new Uri(System.Configuration.ConfigurationManager.AppSettings["updateServerUrl"]).Port);
+            Http.Start();
+            var ui = new Thread(run) { IsBackground = true, Name = "terminal UI" };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            try
+            {
+                Until(() => failure != null || (MainForm != null && OnUi(() => MainForm.Connection != null && MainForm.Connection.Synchronized && MainForm.Connection.SelectedSecurities.Count > 0)), 60);
+            }
+            catch (TimeoutException) { }
+            if (failure != null || MainForm == null)
+                throw new Exception("The terminal did not start; windows: " + string.Join(", ", FormsSeenWhenDeclined) + " / " + string.Join(", ", FormsSeen), failure);
+        }
+
+        void run()
+        {
+            try
+            {
+                start();
+                AcceptedAfterDecline = Config.load().licenseAgreementAccepted;
+                // The declined start left its quit message and its single-copy mutex (owned by this
+                // thread) behind: both go, as they would with the process.
+                Application.DoEvents();
+                using (var launchMutex = Mutex.OpenExisting("Local\\SysaNo"))
+                    launchMutex.ReleaseMutex();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                FormsSeenWhenDeclined.AddRange(FormsSeen);
+                FormsSeen.Clear();
+                accept = true;
+                start();
+            }
+            catch (Exception e)
+            {
+                failure = e;
+            }
+        }
+
+        void start()
+        {
+            Application.Idle += drive;
+            AppDomain.CurrentDomain.ExecuteAssemblyByName(typeof(Program).Assembly.FullName);
+        }
+
+        // Answers each window the terminal opens, as a user would.
+        void drive(object sender, EventArgs e)
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!f.Visible || !driven.Add(f))
+                    continue;
+                FormsSeen.Add(f.Name == "" ? f.Text : f.Name);
+                if (f is EulaForm)
+                    click(f, accept ? "btnAccept" : "btnDecline");
+                else if (f is ConnectForm)
+                {
+                    var p = (ConnectParamsCtrl)f.Controls.Find("connParamsDef", true)[0];
+                    p.comboBoxServer.Text = "127.0.0.1";
+                    p.numPort.Value = 7800;
+                    p.textBoxUserName.Text = Login;
+                    p.textBoxPassword.Text = Password;
+                    click(f, "btnConnect");
+                }
+                else if (f is MainForm)
+                    MainForm = (MainForm)f;
+                else if (f is SecuritiesSelectForm)
+                {
+                    click(f, "btnAddAll");
+                    click(f, "btnOK");
+                }
+                else if (f.Text == "Не выбраны инструменты")
+                    f.DialogResult = DialogResult.Yes;
+            }
+        }
+
+        static void click(Form f, string button)
+        {
+            ((Button)f.Controls.Find(button, true)[0]).PerformClick();
+        }
+
+        public T OnUi<T>(Func<T> f)
+        {
+            return (T)MainForm.Invoke(f);
+        }
+
+        public void OnUi(Action a)
+        {
+            MainForm.Invoke(a);
+        }
+
+        public static void Until(Func<bool> condition, int seconds = 10)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition(); Thread.Sleep(50))
+                if (DateTime.Now > end)
+                    throw new TimeoutException();
+        }
+
+        public void Dispose()
+        {
+            if (MainForm != null)
+                OnUi(() => MainForm.Close());
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using OggDecoder;
+using SysaNo;
+using SysaNo.Sound;
+using SysaNo.Sound.SoundObjects;
+using Xunit;
+
+// These tests press keys on the one X display and the terminal's tests share its statics: they
+// run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SuiteTests
+{
+    // The terminal's Windows host calls, run on the stubs/win32 stand-in under Xvfb.
+    [Collection("Terminal")]
+    public class Win32HostTests
+    {
+        // Presses or releases a key on the display, then gives the stand-in (which follows the X
+        // key state every 10 ms) time to see it.
+        internal static void xdotool(string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+                p.WaitForExit();
+            Thread.Sleep(100);
+        }
+
+        [Fact]
+        public void ShiftHeldOnTheDisplayIsSeenByIsKeyDown()
+        {
+            Assert.False(Utils.isKeyDown(Keys.ShiftKey));
+            xdotool("keydown shift");
+            try
+            {
+                Assert.True(Utils.isKeyDown(Keys.ShiftKey));
+            }
+            finally
+            {
+                xdotool("keyup shift");
+            }
+            Assert.False(Utils.isKeyDown(Keys.ShiftKey));
+        }
+
+        [Fact]
+        public void EventSoundPlaysIntoTheFileOfTheAudioStandIn()
+        {
+            var sound = (ResourceSound)SoundEngine.currentSchema.CommandSounds[T_SoundedEvent.SE_OrderExecuted];
+            var start = new byte[1024];
+            new OggDecodeStream(new MemoryStream(sound.ResourceBuffer)).Read(start, 0, start.Length);
+            string pcm = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "waveout.pcm");
+            long before = File.Exists(pcm) ? new FileInfo(pcm).Length : 0;
+
+            SoundEngine.PlayEventSound(T_SoundedEvent.SE_OrderExecuted);
+
+            Terminal.Until(() =>
+            {
+                if (!File.Exists(pcm))
+                    return false;
+                using (var f = new FileStream(pcm, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    var played = new byte[f.Length - before];
+                    f.Position = before;
+                    f.Read(played, 0, played.Length);
+                    return BitConverter.ToString(played).Contains(BitConverter.ToString(start));
+                }
+            });
+        }
+    }
+}
