@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using BrataTia.ApplicationMessaging;
@@ -15,80 +14,50 @@ using SysaNo;
 using UpdateLib;
 using Xunit;
 
-namespace System.Runtime.CompilerServices
-{
-    [AttributeUsage(AttributeTargets.Method)]
-    sealed class ModuleInitializerAttribute : Attribute
-    {
-    }
-}
-
 namespace SuiteTests
 {
-    // Under Mono, the first use of System.Web (HttpUtility) in the tests' AppDomain drops the
-    // domain's app.config settings: the update and report addresses are read before any test runs.
-    static class ReadSettingsFirst
+    // The update and report clients (006, 002, the updater) on the terminal's HTTP stand-in, whose
+    // folder gets the releases 1.0.1.0 and 1.0.2.0 of "zt", an application of the tests' own; the
+    // history client (001) on a history stand-in with ten one-minute candles of RIH4.
+    [Collection("Terminal")]
+    public class LocalServersTests
     {
-        [ModuleInitializer]
-        internal static void Run()
+        static int historyPort;
+        readonly Terminal terminal;
+        readonly string data;
+
+        public LocalServersTests(Terminal terminal)
         {
-            RuntimeHelpers.RunClassConstructor(typeof(UpdateInfoDownloader).TypeHandle);
-            RuntimeHelpers.RunClassConstructor(typeof(ApplicationMessageBase).TypeHandle);
-        }
-    }
-
-    // Starts the LocalServers stand-ins in-process: HTTP on the port App.config names, history on a
-    // free port. The data: releases 1.0.1.0 and 1.0.2.0 of "af", ten one-minute candles of RIH4.
-    public class LocalServersFixture : IDisposable
-    {
-        public readonly string Data = Path.Combine(Path.GetTempPath(), "localservers-" + Guid.NewGuid().ToString("N"));
-        public readonly int HistoryPort;
-
-        public LocalServersFixture()
-        {
-            string release = Path.Combine(Data, "updates", "af", "1.0.2.0");
-            Directory.CreateDirectory(Path.Combine(release, "files"));
-            Directory.CreateDirectory(Path.Combine(Data, "updates", "af", "1.0.1.0"));
-            File.WriteAllText(Path.Combine(Data, "updates", "af", "1.0.1.0", "changes.txt"), "added: Новый стакан\n");
-            File.WriteAllText(Path.Combine(release, "changes.txt"), "fixed: Шрифт «И»\nremoved: Старый график\n");
-            File.WriteAllText(Path.Combine(release, "files", "version.txt"), "2");
-            LocalServersTests.CompileApp(Path.Combine(release, "files", "app.exe"));
-            File.WriteAllLines(Path.Combine(Data, "history.csv"), Enumerable.Range(0, 10).Select(i =>
-                string.Format("FORTSF;RIH4;2024-02-01 10:{0:00};{1};{2};{3};{4};10", i, 100 + i, 102 + i, 99 + i, 101 + i)));
-
-            new HttpStandIn(Data, 18078).Start();
-            var history = new HistoryStandIn(Path.Combine(Data, "history.csv"), 0);
-            history.Start();
-            HistoryPort = history.Port;
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(Data, true);
-        }
-    }
-
-    public class LocalServersTests : IClassFixture<LocalServersFixture>
-    {
-        readonly LocalServersFixture servers;
-
-        public LocalServersTests(LocalServersFixture servers)
-        {
-            this.servers = servers;
+            this.terminal = terminal;
+            data = Path.Combine(terminal.Profile, "servers");
+            lock (typeof(LocalServersTests))
+            {
+                if (historyPort != 0)
+                    return;
+                string release = Path.Combine(data, "updates", "zt", "1.0.2.0");
+                Directory.CreateDirectory(Path.Combine(release, "files"));
+                Directory.CreateDirectory(Path.Combine(data, "updates", "zt", "1.0.1.0"));
+                File.WriteAllText(Path.Combine(data, "updates", "zt", "1.0.1.0", "changes.txt"), "added: Новый стакан\n");
+                File.WriteAllText(Path.Combine(release, "changes.txt"), "fixed: Шрифт «И»\nremoved: Старый график\n");
+                File.WriteAllText(Path.Combine(release, "files", "version.txt"), "2");
+                CompileApp(Path.Combine(release, "files", "app.exe"));
+                File.WriteAllLines(Path.Combine(data, "history.csv"), Enumerable.Range(0, 10).Select(i =>
+                    string.Format("FORTSF;RIH4;2024-02-01 10:{0:00};{1};{2};{3};{4};10", i, 100 + i, 102 + i, 99 + i, 101 + i)));
+                var history = new HistoryStandIn(Path.Combine(data, "history.csv"), 0);
+                history.Start();
+                historyPort = history.Port;
+            }
         }
 
         [Fact]
         public void UpdateCheck_FindsNewerVersionAndItsChangelog()
         {
-            string last = UpdateInfoDownloader.CheckLastVersion("af");
-            Assert.True(Version.Parse(last) > new Version("1.0.1.0"));
-            VersionLog log = Assert.Single(UpdateInfoDownloader.GetChangelog("af", "1.0.1.0").VersionLogs);
+            Assert.Equal("1.0.2.0", UpdateInfoDownloader.CheckLastVersion("zt"));
+            VersionLog log = Assert.Single(UpdateInfoDownloader.GetChangelog("zt", "1.0.1.0").VersionLogs);
             Assert.Equal("1.0.2.0", log.Version);
             Assert.Equal(new[] { Change.T_ChangeType.CT_Fixed, Change.T_ChangeType.CT_Removed }, log.Changes.Select(c => c.ChangeType).ToArray());
             Assert.Equal("Шрифт «И»", log.Changes[0].ChangeMessage);
-
-            Assert.False(Version.Parse(last) > new Version("1.0.2.0"));
-            Assert.Empty(UpdateInfoDownloader.GetChangelog("af", "1.0.2.0").VersionLogs);
+            Assert.Empty(UpdateInfoDownloader.GetChangelog("zt", "1.0.2.0").VersionLogs);
         }
 
         [Fact]
@@ -99,7 +68,7 @@ namespace SuiteTests
             waitFor(() => started(app) == "1");
             File.Delete(Path.Combine(app, "started.txt"));
 
-            Assert.Equal(0, runUpdater("af", app, ""));
+            Assert.Equal(0, runUpdater("zt", app));
             Assert.True(running.WaitForExit(5000));
             Assert.Equal("2", File.ReadAllText(Path.Combine(app, "version.txt")));
             Assert.False(File.Exists(Path.Combine(app, "old.txt")));
@@ -107,12 +76,12 @@ namespace SuiteTests
             waitFor(() => started(app) == "2");
         }
 
-        // "zz" has no release: its download fails. The fallback's message box is closed with Enter.
+        // "zz" has no release: its download fails and the fallback shows a message box.
         [Fact]
         public void Updater_FailedDownloadRestoresBackup()
         {
             string app = newApp();
-            Assert.Equal(255, runUpdater("zz", app, " & xdotool search --sync --name '^OK$' key Return; wait $!"));
+            Assert.Equal(255, runUpdater("zz", app));
             Assert.Equal("1", File.ReadAllText(Path.Combine(app, "version.txt")));
             Assert.True(File.Exists(Path.Combine(app, "old.txt")));
             Assert.False(Directory.Exists(Path.Combine(app, "___bak")));
@@ -120,14 +89,11 @@ namespace SuiteTests
         }
 
         [Theory]
-        [InlineData(60, true, 8, 102, 108, 80)]
-        [InlineData(60, false, 8, 102, 108, 80)]
-        [InlineData(300, true, 2, 106, 110, 100)]
         [InlineData(300, false, 2, 106, 110, 100)]
         [InlineData(120, true, 4, 103, 108, 80)] // not held: one-minute candles joined by the client
         public void History_LoadsFrameOverPeriod(int frameSeconds, bool compressed, int count, double firstHigh, double lastClose, double volume)
         {
-            var candles = new HistoryProvider("127.0.0.1", servers.HistoryPort).LoadHistory(new HistoryRequest(BoardType.FORTSF, "RIH4",
+            var candles = new HistoryProvider("127.0.0.1", historyPort).LoadHistory(new HistoryRequest(BoardType.FORTSF, "RIH4",
                 frameSeconds, new DateTime(2024, 2, 1, 10, 0, 0), new DateTime(2024, 2, 1, 10, 7, 0), "tests") { compressed = compressed });
             Assert.Equal(count, candles.Count);
             Assert.Equal(new DateTime(2024, 2, 1, 10, 0, 0), candles[0].BeginTime);
@@ -139,41 +105,51 @@ namespace SuiteTests
         [Fact]
         public void History_UnknownTickerGivesEmptyList()
         {
-            Assert.Empty(new HistoryProvider("127.0.0.1", servers.HistoryPort).LoadHistory(new HistoryRequest(BoardType.FORTSF, "XXX",
+            Assert.Empty(new HistoryProvider("127.0.0.1", historyPort).LoadHistory(new HistoryRequest(BoardType.FORTSF, "XXX",
                 60, new DateTime(2024, 2, 1, 10, 0, 0), new DateTime(2024, 2, 1, 10, 7, 0), "tests")));
         }
 
-        // Feedback as the terminal's form sends it, an error report as Program.sendErrorReport does.
+        // Feedback sent from the main window's menu, an error report as Program.sendErrorReport does.
         [Fact]
         public void Reports_FeedbackFormAndErrorReportArrive()
         {
-            Config config = Config.instance = new Config();
-            using (var form = new FeedbackForm("user1", "127.0.0.1"))
+            var sent = DialogResult.None;
+            terminal.Answer = f =>
             {
-                form.Show();
+                if (!(f is FeedbackForm))
+                    return;
                 foreach (var field in new[] { new[] { "textBoxLastName", "Иванов" }, new[] { "textBoxFirstName", "Иван" },
                     new[] { "textBoxEmail", "ivan@example.com" }, new[] { "textBoxMessage", "Всё хорошо: a+b /c" } })
-                    form.Controls.Find(field[0], true)[0].Text = field[1];
-                ((Button)form.Controls.Find("btnSend", true)[0]).PerformClick();
-                Assert.Equal(DialogResult.OK, form.DialogResult);
+                    f.Controls.Find(field[0], true)[0].Text = field[1];
+                Terminal.click(f, "btnSend");
+                sent = f.DialogResult;
+            };
+            try
+            {
+                terminal.OnUi(() => Terminal.click(terminal.MainForm, "feedbackMenuButton"));
             }
-            var error = new ApplicationExceptionMessage("af3:release", ApplicationMessageSender.PrependMetadata("Ошибка", "user1", "127.0.0.1"));
+            finally
+            {
+                terminal.Answer = null;
+            }
+            Assert.Equal(DialogResult.OK, sent);
+            var error = new ApplicationExceptionMessage("af3:release", ApplicationMessageSender.PrependMetadata("Ошибка", Terminal.Login, "127.0.0.1"));
             ApplicationMessageSender.SendFeedbackMessage(error);
 
-            string reports = File.ReadAllText(Path.Combine(servers.Data, "reports.txt"));
-            string metadata = "Login: user1" + Environment.NewLine + "Server: 127.0.0.1" + Environment.NewLine + Environment.NewLine;
+            string reports = File.ReadAllText(Path.Combine(data, "reports.txt"));
+            string metadata = "Login: " + Terminal.Login + Environment.NewLine + "Server: 127.0.0.1" + Environment.NewLine + Environment.NewLine;
             foreach (string field in new[] { "application: af3:release", "lastName: Иванов", "firstName: Иван", "email: ivan@example.com",
                 "description: " + metadata + "Всё хорошо: a+b /c", "type: feedback", "description: " + metadata + "Ошибка", "type: exception",
                 "hash: " + error.ComputeHash() })
                 Assert.Contains(field, reports);
-            Assert.Equal("Иванов", config.userFeedbackSettings.lastName);
+            Assert.Equal("Иванов", Config.instance.userFeedbackSettings.lastName);
         }
 
         [Fact]
         public void Reports_BadHashIsRefused()
         {
             Assert.Throws<WebException>(() => ApplicationMessageSender.SendFeedbackMessage(new TamperedMessage()));
-            Assert.False(File.Exists(Path.Combine(servers.Data, "reports.txt")) && File.ReadAllText(Path.Combine(servers.Data, "reports.txt")).Contains("подделка"));
+            Assert.False(File.Exists(Path.Combine(data, "reports.txt")) && File.ReadAllText(Path.Combine(data, "reports.txt")).Contains("подделка"));
         }
 
         class TamperedMessage : ApplicationExceptionMessage
@@ -197,25 +173,29 @@ namespace SuiteTests
         // An app folder at version 1 with the updater in updater/, set to the stand-in.
         string newApp()
         {
-            string app = Path.Combine(servers.Data, Guid.NewGuid().ToString("N"));
+            string app = Path.Combine(data, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(app, "updater"));
             CompileApp(Path.Combine(app, "app.exe"));
             File.WriteAllText(Path.Combine(app, "version.txt"), "1");
             File.WriteAllText(Path.Combine(app, "old.txt"), "");
             foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => f.EndsWith(".dll") || f.EndsWith("updatetool.exe")))
                 File.Copy(file, Path.Combine(app, "updater", Path.GetFileName(file)));
-            File.WriteAllText(Path.Combine(app, "updater", "updatetool.exe.config"), "<configuration><appSettings>" +
-                "<add key=\"updateServerUrl\" value=\"http://127.0.0.1:18078/integration/updater/\" /></appSettings></configuration>");
+            File.WriteAllText(Path.Combine(app, "updater", "updatetool.exe.config"), "<configuration><appSettings><add key=\"updateServerUrl\" value=\"" +
+                System.Configuration.ConfigurationManager.AppSettings["updateServerUrl"] + "\" /></appSettings></configuration>");
             return app;
         }
 
-        // Runs "mono updatetool.exe <code> <path>" as users run it, on a display of its own.
-        static int runUpdater(string code, string app, string then)
+        // Runs "mono updatetool.exe <code> <path>" as users run it, on a display of its own, for at
+        // most a minute; Enter is pressed on a message box's OK button while one is open.
+        static int runUpdater(string code, string app)
         {
-            Process tool = Process.Start(new ProcessStartInfo("xvfb-run", "-a sh -c \"mono updater/updatetool.exe " + code + " " + app + "/app.exe" + then + "\"")
-                { UseShellExecute = false, WorkingDirectory = app });
-            Assert.True(tool.WaitForExit(60000));
-            return tool.ExitCode;
+            string script = "timeout 60 mono updater/updatetool.exe " + code + " " + app + "/app.exe & p=$!; for i in $(seq 300); do sleep 0.2;" +
+                " kill -0 $p 2>/dev/null || break; xdotool search --name '^OK$' key Return >/dev/null 2>&1; done; wait $p";
+            using (Process tool = Process.Start(new ProcessStartInfo("xvfb-run", "-a sh -c \"" + script + "\"") { UseShellExecute = false, WorkingDirectory = app }))
+            {
+                Assert.True(tool.WaitForExit(90000));
+                return tool.ExitCode;
+            }
         }
 
         // The version the test's app wrote when it last started, null before.

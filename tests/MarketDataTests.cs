@@ -12,10 +12,18 @@ using Xunit;
 namespace SuiteTests
 {
     // Ticks to candles and history (MarketDataManager), positions from own trades (HoldingList,
-    // HoldingInfo) and server messages (InfoMessages), fed with rows shaped like the trading
-    // stand-in's tables.
+    // HoldingInfo), fed with rows shaped like the trading stand-in's tables, under the running
+    // terminal's settings; the server's messages (InfoMessages) of the terminal's connection.
+    [Collection("Terminal")]
     public class MarketDataTests
     {
+        readonly Terminal terminal;
+
+        public MarketDataTests(Terminal terminal)
+        {
+            this.terminal = terminal;
+        }
+
         static readonly DateTime day = DateTime.Today;
 
         static TableDataEventArgs rowArgs(DataTable table, params object[] values)
@@ -69,11 +77,18 @@ namespace SuiteTests
                 "FORTSF;RIH4;2024-02-01 10:05;104;105;103;103;7" });
             var server = new HistoryStandIn(data, 0);
             server.Start();
-            Config.instance = new Config();
+            string historyServer = Config.instance.dataSettings.historyServer;
             Config.instance.dataSettings.historyServer = "127.0.0.1:" + server.Port;
-
-            List<Candle> candles = new MarketDataManager().getHistoricCandles("127.0.0.1:7800", "FORTS: Фьючерсы", "B", "RIH4",
-                new DateTime(2024, 2, 1, 9, 50, 0), new DateTime(2024, 2, 1, 11, 0, 0), TimeFrameType.m5);
+            List<Candle> candles;
+            try
+            {
+                candles = new MarketDataManager().getHistoricCandles("127.0.0.1:7800", "FORTS: Фьючерсы", "B", "RIH4",
+                    new DateTime(2024, 2, 1, 9, 50, 0), new DateTime(2024, 2, 1, 11, 0, 0), TimeFrameType.m5);
+            }
+            finally
+            {
+                Config.instance.dataSettings.historyServer = historyServer;
+            }
 
             Assert.Equal(2, candles.Count);
             Assert.Equal(new object[] { new DateTime(2024, 2, 1, 10, 0, 0), 100.0, 106.0, 98.0, 104.0, 15.0, TimeFrameType.m5 },
@@ -89,8 +104,20 @@ namespace SuiteTests
         [InlineData(true, 100.0)]
         public void Holdings_FollowTradesUnderBothAveragePriceRules(bool realAvgPrice, double avgAfterPartialClose)
         {
-            Config.instance = new Config();
+            bool realAvgPriceWas = Config.instance.tradingSettings.realAvgPrice;
             Config.instance.tradingSettings.realAvgPrice = realAvgPrice;
+            try
+            {
+                followTrades(avgAfterPartialClose);
+            }
+            finally
+            {
+                Config.instance.tradingSettings.realAvgPrice = realAvgPriceWas;
+            }
+        }
+
+        static void followTrades(double avgAfterPartialClose)
+        {
             DataTable trades = table("TRADENO", typeof(long), "ORDERNO", typeof(long), "TRADETIME", typeof(DateTime), "SECBOARD", typeof(string),
                 "SECCODE", typeof(string), "BUYSELL", typeof(string), "QUANTITY", typeof(int), "PRICE", typeof(double));
             var holdings = new HoldingList(null);
@@ -120,29 +147,27 @@ namespace SuiteTests
             Assert.Equal(new object[] { -10, 90.0 }, new object[] { loaded.curQuantity, loaded.avgCurPosPrice });
         }
 
+        // The stand-in's broker message reaches the terminal unread; opening the messages window
+        // marks it read, the mark is saved with the config, and the message delivered again stays read.
         [Fact]
-        public void Message_RaisesUpdateOnce_StaysReadAfterConfigSaveAndLoad()
+        public void Message_ArrivesUnread_OpeningTheWindowMarksItRead_MarkIsSaved()
         {
-            Config.instance = new Config();
-            DataTable messages = table("MSGTIME", typeof(DateTime), "FROMUSER", typeof(string), "MSGTEXT", typeof(string));
-            DateTime time = DateTime.Today.AddHours(DateTime.Now.Hour);
-            var info = new InfoMessages();
-            var raised = new List<InfoMessage>();
-            info.onMessagesUpdated += m => raised.Add(m);
+            InfoMessages messages = terminal.MainForm.Connection.Messages;
+            InfoMessage message = Assert.Single(messages.getMessages());
+            Assert.Equal("Брокер", message.FromUser);
+            Assert.True(messages.HaveUnread());
 
-            info.OnAddRow(null, rowArgs(messages, time, "admin", "Торги продлены"));
-
-            Assert.Equal("Торги продлены", Assert.Single(raised).MsgText);
-            Assert.True(info.HaveUnread());
-            info.MarkMessagesAsRead();
-            Assert.False(info.HaveUnread());
+            terminal.OnUi(() => Terminal.click(terminal.MainForm, "menuItemWindowMessages"));
+            Assert.False(messages.HaveUnread());
+            terminal.OnUi(() => Terminal.click(terminal.MainForm, "menuItemWindowMessages"));
 
             Config.instance.save();
-            Config.instance = Config.load();
+            Assert.Contains(Config.load().readMessages, m => m.MsgTime == message.MsgTime && m.MsgText == message.MsgText);
+            DataTable table = MarketDataTests.table("MSGTIME", typeof(DateTime), "FROMUSER", typeof(string), "MSGTEXT", typeof(string));
             var again = new InfoMessages();
-            again.OnAddRow(null, rowArgs(messages, time, "admin", "Торги продлены"));
+            again.OnAddRow(null, rowArgs(table, message.MsgTime, message.FromUser, message.MsgText));
             Assert.False(again.HaveUnread());
-            again.OnAddRow(null, rowArgs(messages, time, "admin", "Другое"));
+            again.OnAddRow(null, rowArgs(table, message.MsgTime, message.FromUser, "Другое"));
             Assert.True(again.HaveUnread());
         }
     }

@@ -9,57 +9,47 @@ using Xunit;
 
 namespace SuiteTests
 {
-    // The order book window (OrderbookForm) on a terminal Connection to the trading stand-in, set
-    // up as MainForm does; the test thread is the window's UI thread and pumps its messages.
+    // The order book window (OrderbookForm) of the running terminal, opened from its main window;
+    // each test trades its own security of the shared market.
+    [Collection("Terminal")]
     public class OrderbookTests
     {
-        static void waitFor(Func<bool> condition)
+        readonly Terminal terminal;
+
+        public OrderbookTests(Terminal terminal)
         {
-            DateTime until = DateTime.Now.AddSeconds(15);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < until, "timed out");
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            this.terminal = terminal;
         }
 
         sealed class Window : IDisposable
         {
+            readonly Terminal terminal;
             public readonly OrderbookForm Form;
             public readonly Connection Conn;
             public readonly OrderbookControl Book;
+            readonly string code;
 
-            public Window(int port)
+            public Window(Terminal terminal, string code, double bestAsk)
             {
-                Config.instance = new Config();
-                Config.instance.tradingSettings.useTransactionalConnection = false;
-                Config.instance.selectedSecuritiesDict["L01-00000F01"] = new List<SelectedSecurityInfo> {
-                    new SelectedSecurityInfo { SecBoard = "TQBR", SecCode = "SBER", ShortName = "Сбербанк" } };
-                ChartConfig.instance = new ChartConfig();
-                Form = new OrderbookForm(true);
-                Form.Show();
-                var ctx = new WindowsFormsSynchronizationContext();
-                SynchronizationContext.SetSynchronizationContext(ctx);
-                typeof(Program).GetField("syncCtx", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ctx);
-                Conn = new Connection(null, "127.0.0.1", port, "trader1", "pass1", "");
-                Conn.connect();
-                waitFor(() => Conn.Synchronized);
-                Form.initWindowSettings(null);
-                Form.assignConnection(Conn);
-                Form.switchToSecurity("SBER");
-                Book = (OrderbookControl)Form.Controls.Find("orderbookControl", true)[0];
-                waitFor(() => Math.Abs(Book.source.bestAskValue - 300.10) < 1e-6);
+                this.terminal = terminal;
+                this.code = code;
+                Form = terminal.OpenOrderbook(code);
+                Conn = terminal.MainForm.Connection;
+                Book = terminal.OnUi(() => (OrderbookControl)Form.Controls.Find("orderbookControl", true)[0]);
+                Terminal.Until(() => terminal.OnUi(() => Math.Abs(Book.source.bestAskValue - bestAsk) < 1e-6));
             }
 
             public OrderbookRow Row(double price)
             {
-                var row = new OrderbookRow();
-                Book.source.fillRow(RowOf(price), ref row);
-                return row;
+                return terminal.OnUi(() =>
+                {
+                    var row = new OrderbookRow();
+                    Book.source.fillRow(rowOf(price), ref row);
+                    return row;
+                });
             }
 
-            public int RowOf(double price)
+            int rowOf(double price)
             {
                 var row = new OrderbookRow();
                 for (int i = 0; i < Book.source.numRows; i++)
@@ -74,19 +64,26 @@ namespace SuiteTests
             // The price's row scrolled to the top, then a mouse press in the middle of its cell.
             public void Click(double price, OrderbookColumnType column, MouseButtons button)
             {
-                int h = (int)typeof(OrderbookControl).GetField("itemHeight", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Book);
-                ((VScrollBarDOM)Form.Controls.Find("scrollBar", true)[0]).Value = RowOf(price) * h;
-                OrderbookColumn col = Book.layout[column];
-                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] {
-                    new MouseEventArgs(button, 1, (col.x0 + col.x1) / 2, h + h / 2, 0) });
+                terminal.OnUi(() =>
+                {
+                    int h = (int)typeof(OrderbookControl).GetField("itemHeight", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Book);
+                    ((VScrollBarDOM)Form.Controls.Find("scrollBar", true)[0]).Value = rowOf(price) * h;
+                    OrderbookColumn col = Book.layout[column];
+                    typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] {
+                        new MouseEventArgs(button, 1, (col.x0 + col.x1) / 2, h + h / 2, 0) });
+                });
             }
 
-            public int Position { get { return Conn.HoldingList.getHolding("TQBR", "SBER").curQuantity; } }
+            public int Position { get { return Conn.HoldingList.getHolding("TQBR", code).curQuantity; } }
+
+            public List<OrderRecord> Orders(bool stop)
+            {
+                return (stop ? Conn.StopOrdersTable : Conn.OrdersTable).getAllOrders().Where(o => o.SecCode == code).ToList();
+            }
 
             public void Dispose()
             {
-                Form.Close();
-                Conn.Slot.Dispose();
+                terminal.OnUi(() => Form.Close());
             }
         }
 
@@ -128,46 +125,43 @@ namespace SuiteTests
         [Fact]
         public void ClicksInOrderColumns_PlaceLimitAndStopOrders_RightClicksCancelThem()
         {
-            using (var w = new Window(17851))
+            using (var w = new Window(terminal, "SBER", 300.10))
             {
                 w.Click(299.85, OrderbookColumnType.Orders, MouseButtons.Left);
-                waitFor(() => w.Row(299.85).OrdersCount == 1);
-                OrderRecord limit = w.Conn.OrdersTable.getAllOrders().Single();
+                Terminal.Until(() => w.Row(299.85).OrdersCount == 1);
+                OrderRecord limit = w.Orders(false).Single(o => o.Price == 299.85);
                 Assert.Equal(new object[] { "B", "L", 299.85, 1 }, new object[] { limit.BuySell, limit.MktLimit, limit.Price, limit.Quantity });
 
                 w.Click(299.50, OrderbookColumnType.StopOrders, MouseButtons.Left);
-                waitFor(() => w.Row(299.50).StopOrdersCount == 1);
-                OrderRecord stop = w.Conn.StopOrdersTable.getAllOrders().Single();
+                Terminal.Until(() => w.Row(299.50).StopOrdersCount == 1);
+                OrderRecord stop = w.Orders(true).Single();
                 Assert.Equal(new object[] { "S", 299.50, "O" }, new object[] { stop.BuySell, stop.AlertPrice, stop.Status });
 
                 w.Click(299.85, OrderbookColumnType.Orders, MouseButtons.Right);
                 w.Click(299.50, OrderbookColumnType.StopOrders, MouseButtons.Right);
-                waitFor(() => w.Row(299.85).OrdersCount == 0 && w.Row(299.50).StopOrdersCount == 0);
-                Assert.Equal("W", w.Conn.OrdersTable.getAllOrders().Single().Status);
-                Assert.Equal("W", w.Conn.StopOrdersTable.getAllOrders().Single().Status);
+                Terminal.Until(() => w.Row(299.85).OrdersCount == 0 && w.Row(299.50).StopOrdersCount == 0);
+                Assert.Equal("W", w.Orders(false).Single(o => o.Price == 299.85).Status);
+                Assert.Equal("W", w.Orders(true).Single().Status);
             }
         }
 
         [Fact]
         public void MarketBuyFills_HotkeyFlipsOnActiveBook_ClosePositionFlattens()
         {
-            using (var w = new Window(17852))
+            using (var w = new Window(terminal, "GAZP", 150.05))
             {
-                w.Form.btnBuyAtMarket_Click(null, null);
-                waitFor(() => w.Position == 1);
-                waitFor(() => Math.Abs(w.Book.avgPosPrice - 300.10) < 1e-6);
+                terminal.OnUi(() => Terminal.click(w.Form, "btnBuyAtMarket"));
+                Terminal.Until(() => w.Position == 1); System.Threading.Thread.Sleep(1000); Assert.Equal(150.05, w.Book.avgPosPrice, 6);
 
                 // The hotkey commands act on Program.ActiveOrderbook, which MainForm sets on activation.
-                typeof(Program).GetMethod("initHotkeys", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                Program.ActiveOrderbook = w.Form;
-                Assert.True(KbHookHandler.kbCommands.Single(c => c.id == "reversePosition").action());
-                waitFor(() => w.Position == -1);
-                waitFor(() => Math.Abs(w.Book.avgPosPrice + 299.90) < 1e-6);
+                Terminal.Until(() => terminal.OnUi(() => Program.ActiveOrderbook == w.Form));
+                Assert.True(terminal.OnUi(() => KbHookHandler.kbCommands.Single(c => c.id == "reversePosition").action()));
+                Terminal.Until(() => w.Position == -1 && Math.Abs(w.Book.avgPosPrice + 149.95) < 1e-6);
 
-                waitFor(() => w.Conn.ClosingOrders.AreAllOrdersExecuted());
-                w.Form.btnClosePositions_Click(null, null);
-                waitFor(() => w.Position == 0);
-                Assert.Equal(new[] { "B1", "S2", "B1" }, w.Conn.OrdersTable.getAllOrders().Select(o => o.BuySell + o.Quantity));
+                Terminal.Until(() => w.Conn.ClosingOrders.AreAllOrdersExecuted());
+                terminal.OnUi(() => Terminal.click(w.Form, "btnClosePositions"));
+                Terminal.Until(() => w.Position == 0);
+                Assert.Equal(new[] { "B1", "S2", "B1" }, w.Orders(false).Select(o => o.BuySell + o.Quantity));
             }
         }
     }

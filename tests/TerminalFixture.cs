@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using LocalServers;
@@ -27,6 +28,8 @@ namespace SuiteTests
         public readonly List<string> FormsSeenWhenDeclined = new List<string>();
         public readonly List<string> FormsSeen = new List<string>();
         public bool AcceptedAfterDecline;
+        // A test's own answer to a window it makes the terminal open.
+        public Action<Form> Answer;
         internal MainForm MainForm;
         readonly HashSet<Form> driven = new HashSet<Form>();
         bool accept;
@@ -110,22 +113,66 @@ namespace SuiteTests
                 }
                 else if (f.Text == "Не выбраны инструменты")
                     f.DialogResult = DialogResult.Yes;
+                else if (Answer != null)
+                    Answer(f);
             }
         }
 
-        static void click(Form f, string button)
+        // Presses a button, tool bar button or menu item of the window by its name.
+        internal static void click(Control window, string name)
         {
-            ((Button)f.Controls.Find(button, true)[0]).PerformClick();
+            Control button = window.Controls.Find(name, true).FirstOrDefault();
+            if (button != null)
+                ((Button)button).PerformClick();
+            else
+                descendants(window).OfType<ToolStrip>().SelectMany(s => items(s.Items)).First(i => i.Name == name).PerformClick();
         }
 
+        static IEnumerable<Control> descendants(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(d => new[] { d }.Concat(descendants(d)));
+        }
+
+        static IEnumerable<ToolStripItem> items(ToolStripItemCollection c)
+        {
+            return c.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem ? items(((ToolStripDropDownItem)i).DropDownItems) : new ToolStripItem[0]));
+        }
+
+        // Opens a continuous order book from the main window's tool bar, the security's row selected
+        // in its list of securities.
+        internal OrderbookForm OpenOrderbook(string secCode)
+        {
+            return OnUi(() =>
+            {
+                var list = (ListView)MainForm.Controls.Find("listViewHolding", true)[0];
+                list.SelectedIndices.Clear();
+                list.SelectedIndices.Add(MainForm.Connection.SelectedSecurities.FindIndex(s => s.SecCode == secCode));
+                var open = Application.OpenForms.OfType<OrderbookForm>().ToList();
+                click(MainForm, "btnAddContinuousOrderbook");
+                return Application.OpenForms.OfType<OrderbookForm>().Except(open).Single();
+            });
+        }
+
+        // Runs f on the terminal's UI thread; its exception is thrown here.
         public T OnUi<T>(Func<T> f)
         {
-            return (T)MainForm.Invoke(f);
+            T result = default(T);
+            Exception error = null;
+            IAsyncResult done = MainForm.BeginInvoke((Action)(() =>
+            {
+                try { result = f(); }
+                catch (Exception e) { error = e; }
+            }));
+            if (!done.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)))
+                throw new TimeoutException("The terminal's UI thread did not answer");
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+            return result;
         }
 
         public void OnUi(Action a)
         {
-            MainForm.Invoke(a);
+            OnUi(() => { a(); return 0; });
         }
 
         public static void Until(Func<bool> condition, int seconds = 10)

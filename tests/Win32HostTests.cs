@@ -24,7 +24,7 @@ namespace SuiteTests
         internal static void xdotool(string args)
         {
             using (var p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
-                p.WaitForExit();
+                Assert.True(p.WaitForExit(10000));
             Thread.Sleep(100);
         }
 

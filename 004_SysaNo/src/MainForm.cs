@@ -48,7 +48,7 @@ namespace SysaNo
         /// length and order. Columns listed in positionsNumberFormatCols are shown as N2.
         /// </summary>
         private static readonly string[] positionsVisibleCols = new string[] { "TRDACCID", "OPENBAL", "CURRENTPOS", "PORTFOLIO", "PROFIT", "CBPLIMIT", "CBPLUSED", "VARMARGINREAL", "SURPLUS", "ACTMARGIN", "INITIALMARGIN", "MINMARGIN", "INITIALMARGINPLANNED" };
-        private static readonly string[] positionsNumberFormatCols = new string[] { "OPENBAL", "CURRENTPOS", "PORTFOLIO", "PROFIT", "CBPLIMIT", "CBPLUSED", "VARMARGIN", "SURPLUS" };
+        private static readonly string[] positionsNumberFormatCols = new string[] { "OPENBAL", "CURRENTPOS", "PORTFOLIO", "PROFIT", "CBPLIMIT", "CBPLUSED", "VARMARGINREAL", "SURPLUS" };
         private static readonly string[] positionsCaptions = new string[] { "Счёт", "Входящий", "Текущий", "Стоим.портфеля", "Доход", "Тек.лимит", "Тек.позиции", "Вар.маржа", "Накопл.доход", "Ликв.портфель", "Нач.маржа", "Мин.маржа", "План.нач.маржа" };
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UpdateLib
 {
@@ -50,7 +51,8 @@ namespace UpdateLib
 					resultedStringParts.Add(String.Format("\t\\cf{0}\\b {1}\\b0  \\cf0 {2}",
 						rtfColorNumbers[change.ChangeType],
 						changeTypeSymbols[change.ChangeType],
-						change.ChangeMessage));
+						// RTF text is 7-bit: other characters go as \uN escapes (\uc1: one '?' fallback).
+						String.Concat(change.ChangeMessage.Select(c => c < 128 ? c.ToString() : "\\u" + (short)c + "?"))));
 				}
 			}
 

@@ -113,11 +113,11 @@ namespace SysaNo.Sound
 
         public static event EmptyEventHandler PlaybackFinished = () => { };
 
-        public static bool DriverUnavailable { get; private set; }
+        public static bool DriverUnavailable { get { return driverUnavailable; } }
 
         /// <summary>
-        /// EnableAudio reads this field, which InitializeSound sets on driver failure. The
-        /// DriverUnavailable property is separate and is not set in this class.
+        /// EnableAudio and DriverUnavailable read this field, which InitializeSound sets on driver
+        /// failure.
         /// </summary>
         private static bool driverUnavailable = false;
 

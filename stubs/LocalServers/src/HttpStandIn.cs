@@ -50,7 +50,7 @@ namespace LocalServers
                 if (header.Length < 2) continue;
                 string name = header[0].Trim().ToLowerInvariant(), value = header[1].Trim().ToLowerInvariant();
                 if (name == "content-length") length = int.Parse(value);
-                if (name == "expect" && value == "100-continue") write(stream, new Reply(100, "text/plain", null));
+                if (name == "expect" && value == "100-continue") write(client.GetStream(), new Reply(100, "text/plain", null));
             }
             for (int read = 0, n = 1; read < length && n > 0; read += n)
                 n = stream.Read(new byte[length - read], 0, length - read);
@@ -62,7 +62,7 @@ namespace LocalServers
             if (path == "/integration/updater/") reply = updates.Answer(query);
             else if (path == "/integration/support/") reply = reports.Accept(query);
             else reply = new Reply(404, "not found");
-            write(stream, reply);
+            write(client.GetStream(), reply);
         }
 
         // Values are URL-encoded UTF-8, with "+" for a space.
