@@ -45,20 +45,16 @@ namespace SuiteTests
             });
         }
 
-        static OrderRecord order(Connection c, long no, bool stop = false)
+        static OrderRecord order(Connection c, long no)
         {
-            return (stop ? c.StopOrdersTable : c.OrdersTable).getAllOrders().ToList().FirstOrDefault(o => o.OrderNo == no);
+            return c.OrdersTable.getAllOrders().ToList().FirstOrDefault(o => o.OrderNo == no);
         }
 
         static int position(Connection c, string code) { return c.HoldingList.getHolding("TQBR", code).curQuantity; }
 
         [Fact]
-        public void Connect_SynchronisesSecuritiesAndAccount_WrongPasswordIsDenied()
+        public void WrongPasswordIsDenied()
         {
-            Assert.Equal("L01-00000F01", own.AccountId);
-            Assert.Equal(0.01, own.Securities.getSecInfo("TQBR", "SBER").priceStep);
-            Assert.Contains(own.Boards, b => b.boardId == "TQBR" && b.boardName == "Т+: Акции");
-
             var states = new List<string>();
             Connection denied = terminal.OnUi(() =>
             {
@@ -86,7 +82,7 @@ namespace SuiteTests
             Terminal.Until(() => order(own, no).Balance == 3 && position(own, "SBER") == 7 && position(seller, "SBER") == -7);
             TradesRecord trade = own.Trades.ListAll.ToList().Single(t => t.OrderNo == no);
             Assert.Equal(new object[] { "B", 300.00, 7 }, new object[] { trade.Buysell, trade.Price, trade.Quantity });
-            Assert.Equal("S", seller.Trades.ListAll.ToList().Single().Buysell);
+            Assert.Equal("S", seller.Trades.ListAll.ToList().Single(t => t.SecCode == "SBER").Buysell);
             Terminal.Until(() => seller.AllTrades.getList("TQBR", "SBER", true).TradeNumbers.Contains(trade.TradeNo));
 
             own.OrderDel.Add(no);

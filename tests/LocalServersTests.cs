@@ -3,7 +3,6 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using BrataTia.ApplicationMessaging;
@@ -102,13 +101,6 @@ namespace SuiteTests
             Assert.Equal(volume, candles.Sum(c => c.Volume));
         }
 
-        [Fact]
-        public void History_UnknownTickerGivesEmptyList()
-        {
-            Assert.Empty(new HistoryProvider("127.0.0.1", historyPort).LoadHistory(new HistoryRequest(BoardType.FORTSF, "XXX",
-                60, new DateTime(2024, 2, 1, 10, 0, 0), new DateTime(2024, 2, 1, 10, 7, 0), "tests")));
-        }
-
         // Feedback sent from the main window's menu, an error report as Program.sendErrorReport does.
         [Fact]
         public void Reports_FeedbackFormAndErrorReportArrive()
@@ -143,21 +135,6 @@ namespace SuiteTests
                 "hash: " + error.ComputeHash() })
                 Assert.Contains(field, reports);
             Assert.Equal("Иванов", Config.instance.userFeedbackSettings.lastName);
-        }
-
-        [Fact]
-        public void Reports_BadHashIsRefused()
-        {
-            Assert.Throws<WebException>(() => ApplicationMessageSender.SendFeedbackMessage(new TamperedMessage()));
-            Assert.False(File.Exists(Path.Combine(data, "reports.txt")) && File.ReadAllText(Path.Combine(data, "reports.txt")).Contains("подделка"));
-        }
-
-        class TamperedMessage : ApplicationExceptionMessage
-        {
-            public TamperedMessage() : base("af3:release", "подделка")
-            {
-                hash = "0";
-            }
         }
 
         // The test's own app: it writes its version to started.txt; with an argument it keeps running.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using SysaNo;
 using Xunit;
@@ -151,10 +150,12 @@ namespace SuiteTests
             using (var w = new Window(terminal, "GAZP", 150.05))
             {
                 terminal.OnUi(() => Terminal.click(w.Form, "btnBuyAtMarket"));
-                Terminal.Until(() => w.Position == 1); System.Threading.Thread.Sleep(1000); Assert.Equal(150.05, w.Book.avgPosPrice, 6);
+                Terminal.Until(() => w.Position == 1 && Math.Abs(w.Book.avgPosPrice - 150.05) < 1e-6);
 
-                // The hotkey commands act on Program.ActiveOrderbook, which MainForm sets on activation.
-                Terminal.Until(() => terminal.OnUi(() => Program.ActiveOrderbook == w.Form));
+                // The hotkey commands act on Program.ActiveOrderbook, which MainForm sets on activation
+                // (raised here: Xvfb has no window manager to activate windows).
+                terminal.OnUi(() => typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(w.Form, new object[] { EventArgs.Empty }));
+                Assert.Same(w.Form, Program.ActiveOrderbook);
                 Assert.True(terminal.OnUi(() => KbHookHandler.kbCommands.Single(c => c.id == "reversePosition").action()));
                 Terminal.Until(() => w.Position == -1 && Math.Abs(w.Book.avgPosPrice + 149.95) < 1e-6);
 

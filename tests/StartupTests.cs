@@ -25,7 +25,7 @@ namespace SuiteTests
         public void ErrorRaisedOnAWorkerThreadIsCollectedOnTheUiThread()
         {
             int before = terminal.OnUi(() => ErrorManager.Errors.Count);
-            Task.Run(() => ErrorManager.AddError(new ApplicationError("Не удалось снять заявку #1"))).Wait();
+            Assert.True(Task.Run(() => ErrorManager.AddError(new ApplicationError("Не удалось снять заявку #1"))).Wait(10000));
             Terminal.Until(() => terminal.OnUi(() => ErrorManager.Errors.Count > before));
             Assert.Equal("Не удалось снять заявку #1", terminal.OnUi(() => ErrorManager.Errors.Last().Message));
         }

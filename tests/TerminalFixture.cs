@@ -186,6 +186,8 @@ namespace SuiteTests
         {
             if (MainForm != null)
                 OnUi(() => MainForm.Close());
+            try { Directory.Delete(Profile, true); }
+            catch (IOException) { }
         }
     }
 }

@@ -23,7 +23,11 @@ namespace SuiteTests
             Assert.Equal(new[] { "EulaForm", "CheckForUpdatesForm", "ConnectForm", "MainForm", "Не выбраны инструменты" }, terminal.FormsSeen.Take(5));
             Assert.Contains("SecuritiesSelectForm", terminal.FormsSeen);
             Assert.True(Config.load().licenseAgreementAccepted);
-            Assert.Equal(SlotState.Connected, terminal.OnUi(() => terminal.MainForm.Connection.Slot.State));
+            Connection own = terminal.MainForm.Connection;
+            Assert.Equal(SlotState.Connected, terminal.OnUi(() => own.Slot.State));
+            Assert.Equal("L01-00000F01", own.AccountId);
+            Assert.Equal(0.01, own.Securities.getSecInfo("TQBR", "SBER").priceStep);
+            Assert.Contains(own.Boards, b => b.boardId == "TQBR" && b.boardName == "Т+: Акции");
         }
     }
 }
