@@ -3,7 +3,6 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using BrataTia.ApplicationMessaging;
 using JALNEREX.History;
@@ -56,6 +55,8 @@ namespace SuiteTests
             Assert.Equal("1.0.2.0", log.Version);
             Assert.Equal(new[] { Change.T_ChangeType.CT_Fixed, Change.T_ChangeType.CT_Removed }, log.Changes.Select(c => c.ChangeType).ToArray());
             Assert.Equal("Шрифт «И»", log.Changes[0].ChangeMessage);
+            // The update form shows it as RTF: text beyond 7 bits goes as \uN escapes.
+            Assert.Contains("\\b 1.0.2.0\\b0 \\line \t\\cf1\\b %\\b0  \\cf0 \\u1064?\\u1088?", UpdateInfoDownloader.GetChangelog("zt", "1.0.1.0").ToRtf());
             Assert.Empty(UpdateInfoDownloader.GetChangelog("zt", "1.0.2.0").VersionLogs);
         }
 
@@ -64,7 +65,7 @@ namespace SuiteTests
         {
             string app = newApp();
             Process running = Process.Start(new ProcessStartInfo("mono", app + "/app.exe wait") { UseShellExecute = false });
-            waitFor(() => started(app) == "1");
+            Terminal.Until(() => started(app) == "1");
             File.Delete(Path.Combine(app, "started.txt"));
 
             Assert.Equal(0, runUpdater("zt", app));
@@ -72,7 +73,7 @@ namespace SuiteTests
             Assert.Equal("2", File.ReadAllText(Path.Combine(app, "version.txt")));
             Assert.False(File.Exists(Path.Combine(app, "old.txt")));
             Assert.False(Directory.Exists(Path.Combine(app, "___bak")));
-            waitFor(() => started(app) == "2");
+            Terminal.Until(() => started(app) == "2");
         }
 
         // "zz" has no release: its download fails and the fallback shows a message box.
@@ -84,7 +85,7 @@ namespace SuiteTests
             Assert.Equal("1", File.ReadAllText(Path.Combine(app, "version.txt")));
             Assert.True(File.Exists(Path.Combine(app, "old.txt")));
             Assert.False(Directory.Exists(Path.Combine(app, "___bak")));
-            waitFor(() => started(app) == "1");
+            Terminal.Until(() => started(app) == "1");
         }
 
         [Theory]
@@ -180,13 +181,6 @@ namespace SuiteTests
         {
             string file = Path.Combine(app, "started.txt");
             return File.Exists(file) ? File.ReadAllText(file) : null;
-        }
-
-        static void waitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(100);
-            Assert.True(condition());
         }
     }
 }

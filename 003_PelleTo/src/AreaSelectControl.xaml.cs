@@ -109,8 +109,8 @@ namespace PelleTo
             }
             else if (selectedser.DrawInArea == PelleTo.Series.AvailableDrawInAreaType.ParentOrPrivateArea)
             {
-                // Base series climb only while the node is drawn in Base, so the search starts at
-                // the first non-Base ancestor or the root.
+                // The search climbs while the node is drawn in ParentOrPrivateArea, so it starts at
+                // the first ancestor drawn otherwise, or at the root.
                 PelleTo.Series.ISeriesNode bigboss = parentser;
                 while (bigboss.Parent != null)
                 {

@@ -77,7 +77,8 @@ namespace PelleTo
             ScrollBacground = new Color { A = 156, R = 135, G = 205, B = 235, ScA = 0.6117647f, ScR = 0.24228112f, ScG = 0.61049557f, ScB = 0.8307699f };
             ScrollNonSelectedAreaColor = new Color { A = 142, R = 56, G = 56, B = 56, ScA = 0.5568628f, ScR = 0.039546236f, ScG = 0.039546236f, ScB = 0.039546236f };
 
-            // The crosshair and rollover lines, as in the theme these defaults match ("Затмение").
+            // The crosshair and rollover lines are white, as in "Затмение", whose chart background
+            // and foreground these defaults share.
             ModifierColor = Colors.White;
         }
     }

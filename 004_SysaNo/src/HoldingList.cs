@@ -20,11 +20,8 @@ namespace SysaNo
 
         public ReaderWriterLockSlim rwLocker = new ReaderWriterLockSlim();
 
-        private readonly Connection owner;
-
         public HoldingList(Connection owner_)
         {
-            owner = owner_;
         }
 
         /// <summary>

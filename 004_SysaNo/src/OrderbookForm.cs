@@ -122,10 +122,16 @@ namespace SysaNo
             if (secCode != null && Config.instance.mainWindowSettings.Count > 0)
             {
                 var secWindows = Config.instance.mainWindowSettings[0].secWindows;
-                secWindows.RemoveAll(x => x.secUid != null && x.secUid[0] == secBoard && x.secUid[1] == secCode && x.continuous == continuous);
+                secWindows.RemoveAll(isForThisBook);
                 secWindows.Add((OrderbookWindowSettings)settings.Clone());
             }
             return settings;
+        }
+
+        /** Сохранённые настройки относятся к инструменту и виду этого стакана. */
+        private bool isForThisBook(OrderbookWindowSettings ows)
+        {
+            return ows.secUid != null && ows.secUid[0] == secBoard && ows.secUid[1] == secCode && ows.continuous == continuous;
         }
 
         private void applyToggles()
@@ -221,8 +227,7 @@ namespace SysaNo
             closeBook();
             secBoard = board;
             secCode = code;
-            var saved = Config.instance.mainWindowSettings.Count > 0 ? Config.instance.mainWindowSettings[0].secWindows.FirstOrDefault(
-                x => x.secUid != null && x.secUid[0] == board && x.secUid[1] == code && x.continuous == continuous) : null;
+            var saved = Config.instance.mainWindowSettings.Count > 0 ? Config.instance.mainWindowSettings[0].secWindows.FirstOrDefault(isForThisBook) : null;
             if (saved != null)
                 applyOrderParams(saved);
             selectComboItem();

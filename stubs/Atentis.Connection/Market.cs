@@ -34,7 +34,7 @@ namespace Atentis.Connection
 
     internal class Account
     {
-        public string Login, Password, TrdAcc;
+        public string Password, TrdAcc;
         public double Cash0, Cash;
         public readonly Dictionary<Sec, Holding> Holdings = new Dictionary<Sec, Holding>();
         public readonly List<Ord> Orders = new List<Ord>();   // orders and stop orders
@@ -131,7 +131,7 @@ namespace Atentis.Connection
                 secs.Add(s);
             }
             foreach (var r in Read(dir, "accounts.csv"))
-                accounts[r["LOGIN"]] = new Account { Login = r["LOGIN"], Password = r["PASSWORD"], TrdAcc = r["TRDACCID"],
+                accounts[r["LOGIN"]] = new Account { Password = r["PASSWORD"], TrdAcc = r["TRDACCID"],
                     Cash0 = Num(r, "CASH"), Cash = Num(r, "CASH") };
             foreach (var r in Read(dir, "book.csv"))
             {

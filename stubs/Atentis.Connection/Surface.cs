@@ -8,7 +8,7 @@ namespace Atentis.Connection
     public enum SlotState { Disconnected, Connecting, Connected, Disconnecting, WaitingToReconnect, AccessDenied,
                             Suspended, Disabled, Off }
 
-    public enum ATELanguage { Russian, English }
+    public enum ATELanguage { Russian }
 
     public delegate void TableDataEventHandler(object sender, TableDataEventArgs e);
     public delegate void TableEventHandler(object sender, TableEventArgs e);

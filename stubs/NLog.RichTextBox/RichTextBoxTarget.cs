@@ -1,5 +1,5 @@
-// Stand-in for NLog's RichTextBox target and its row colouring rule (they live in the
-// NLog.Windows.Forms package, which is not served): writes each log line into the RichTextBox
+// Stand-in for NLog's RichTextBox target and its row colouring rule (they live in a separate NLog
+// package, which is not served): writes each log line into the RichTextBox
 // named ControlName on the open form named FormName, coloured by the first rule that matches.
 using System.Collections.Generic;
 using System.Drawing;

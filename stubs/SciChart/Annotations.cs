@@ -15,15 +15,12 @@ namespace Abt.Controls.SciChart.Visuals.Annotations
     public enum AnnotationCoordinateMode
     {
         Absolute,
-        Relative,
-        RelativeX,
-        RelativeY
+        Relative
     }
 
     public enum HorizontalAnchorPoint
     {
         Left,
-        Center,
         Right
     }
 
@@ -219,8 +216,9 @@ namespace Abt.Controls.SciChart.Visuals.Annotations
         internal virtual void Place(SciChartSurface surface)
         {
             var plot = surface.ModifierSurfaceCanvas;
-            double x = Coordinate(X1, CoordinateMode == AnnotationCoordinateMode.Relative || CoordinateMode == AnnotationCoordinateMode.RelativeX, plot.ActualWidth, surface.XAxis);
-            double y = Coordinate(Y1, CoordinateMode == AnnotationCoordinateMode.Relative || CoordinateMode == AnnotationCoordinateMode.RelativeY, plot.ActualHeight, surface.FirstYAxis);
+            bool relative = CoordinateMode == AnnotationCoordinateMode.Relative;
+            double x = Coordinate(X1, relative, plot.ActualWidth, surface.XAxis);
+            double y = Coordinate(Y1, relative, plot.ActualHeight, surface.FirstYAxis);
             Canvas.SetLeft(this, x - HorizontalOffset);
             Canvas.SetTop(this, y - VerticalOffsetValue);
         }
@@ -251,7 +249,7 @@ namespace Abt.Controls.SciChart.Visuals.Annotations
 
         internal override double HorizontalOffset
         {
-            get { return HorizontalAnchorPoint == HorizontalAnchorPoint.Left ? 0 : HorizontalAnchorPoint == HorizontalAnchorPoint.Center ? ActualWidth / 2 : ActualWidth; }
+            get { return HorizontalAnchorPoint == HorizontalAnchorPoint.Left ? 0 : ActualWidth; }
         }
         internal override double VerticalOffsetValue { get { return VerticalOffset; } }
     }
@@ -306,18 +304,18 @@ namespace Abt.Controls.SciChart.Visuals.Annotations
     }
 
     /// <summary>Line across the plot area with an optional label of its value.</summary>
-    public abstract class LineAnnotationWithLabelsBase : LineAnnotation
+    public abstract class LabelledLineAnnotation : LineAnnotation
     {
         public bool ShowLabel { get; set; }
         public LabelPlacement LabelPlacement { get; set; }
         public string LabelTextFormatting { get; set; }
     }
 
-    public class HorizontalLineAnnotation : LineAnnotationWithLabelsBase
+    public class HorizontalLineAnnotation : LabelledLineAnnotation
     {
     }
 
-    public class VerticalLineAnnotation : LineAnnotationWithLabelsBase
+    public class VerticalLineAnnotation : LabelledLineAnnotation
     {
     }
 }

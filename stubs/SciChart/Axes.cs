@@ -10,7 +10,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using Abt.Controls.SciChart.Model.DataSeries;
 using Abt.Controls.SciChart.Numerics.CoordinateCalculators;
-using Abt.Controls.SciChart.Visuals.RenderableSeries;
 
 namespace Abt.Controls.SciChart.Visuals.Axes
 {
@@ -24,10 +23,7 @@ namespace Abt.Controls.SciChart.Visuals.Axes
     public enum AxisAlignment
     {
         Default,
-        Left,
-        Top,
-        Right,
-        Bottom
+        Right
     }
 
     public interface IAxis

@@ -69,8 +69,6 @@ namespace Abt.Controls.SciChart
         }
 
         internal override IRange Copy() { return new DoubleRange(min, max); }
-
-        public override string ToString() { return min + ".." + max; }
     }
 
     /// <summary>Range of point indexes, as a category axis uses it; Min and Max box ints.</summary>
@@ -111,8 +109,6 @@ namespace Abt.Controls.SciChart
         }
 
         internal override IRange Copy() { return new IndexRange(min, max); }
-
-        public override string ToString() { return min + ".." + max; }
     }
 
     public enum RenderPriority

@@ -56,10 +56,8 @@ namespace Abt.Controls.SciChart.ChartModifiers
     public enum ExecuteOn
     {
         MouseLeftButton,
-        MouseMiddleButton,
         MouseRightButton,
-        MouseDoubleClick,
-        MouseMove
+        MouseDoubleClick
     }
 
     public class ModifierMouseArgs : EventArgs

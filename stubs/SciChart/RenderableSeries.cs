@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Abt.Controls.SciChart.Model.DataSeries;
-using Abt.Controls.SciChart.Numerics.CoordinateCalculators;
 
 namespace Abt.Controls.SciChart.Visuals.RenderableSeries
 {
@@ -19,7 +18,6 @@ namespace Abt.Controls.SciChart.Visuals.RenderableSeries
     {
         IDataSeries dataSeries;
         bool isVisible = true;
-        SciChartSurface parentSurface;
 
         protected BaseRenderableSeries()
         {
@@ -59,16 +57,12 @@ namespace Abt.Controls.SciChart.Visuals.RenderableSeries
         public bool AntiAliasing { get; set; }
         public ControlTemplate PointMarkerTemplate { get; set; }
 
-        internal SciChartSurface ParentSurface
-        {
-            get { return parentSurface; }
-            set { parentSurface = value; }
-        }
+        internal SciChartSurface ParentSurface { get; set; }
 
         void Data_Changed(object sender, EventArgs e)
         {
-            if (parentSurface != null)
-                parentSurface.InvalidateElement();
+            if (ParentSurface != null)
+                ParentSurface.InvalidateElement();
         }
 
         /// <summary>
@@ -79,9 +73,9 @@ namespace Abt.Controls.SciChart.Visuals.RenderableSeries
         {
             var data = dataSeries as IPointSource;
             var info = new HitTestInfo();
-            if (data == null || parentSurface == null || parentSurface.XAxis == null || data.Count == 0)
+            if (data == null || ParentSurface == null || ParentSurface.XAxis == null || data.Count == 0)
                 return info;
-            var calc = parentSurface.XAxis.GetCurrentCoordinateCalculator();
+            var calc = ParentSurface.XAxis.GetCurrentCoordinateCalculator();
             double position = calc == null ? 0 : calc.GetDataValue(point.X);
             int index = (int)Math.Round(position);
             info.IsHit = index >= 0 && index < data.Count;

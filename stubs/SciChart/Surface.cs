@@ -13,7 +13,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Abt.Controls.SciChart.ChartModifiers;
-using Abt.Controls.SciChart.Model.DataSeries;
 using Abt.Controls.SciChart.Utility.Mouse;
 using Abt.Controls.SciChart.Visuals.Annotations;
 using Abt.Controls.SciChart.Visuals.Axes;
@@ -64,11 +63,6 @@ namespace Abt.Controls.SciChart.Visuals
         public static void SetVerticalChartGroup(DependencyObject element, string value)
         {
             element.SetValue(VerticalChartGroupProperty, value);
-        }
-
-        public static string GetVerticalChartGroup(DependencyObject element)
-        {
-            return (string)element.GetValue(VerticalChartGroupProperty);
         }
     }
 

@@ -1,8 +1,7 @@
-// Stand-in for the Xceed Extended WPF Toolkit (package Extended.Wpf.Toolkit, not served here).
+// Stand-in for the WPF toolkit of namespace Xceed.Wpf.Toolkit (not served here).
 // Only what 003_PelleTo uses: ColorPicker, IntegerUpDown and ColorItem, reachable from XAML
 // through the toolkit's XAML namespace. ColorPicker is a drop-down of its AvailableColors and
 // IntegerUpDown a text box that takes whole numbers.
-using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
