@@ -350,18 +350,7 @@ namespace SysaNo
             Connection conn = connection;
             if (conn == null || secCode == null)
                 return;
-            OrdersTable tbl = stop ? conn.StopOrdersTable : conn.OrdersTable;
-            List<OrderRecord> recs;
-            tbl.Rwlocker.EnterReadLock();
-            try
-            {
-                recs = tbl.getAllOrders().Where(o => o.SecBoard == secBoard && o.SecCode == secCode).ToList();
-            }
-            finally
-            {
-                tbl.Rwlocker.ExitReadLock();
-            }
-
+            List<OrderRecord> recs = securityOrders(conn, stop);
             if (recs.Count == 0)
                 book.clearOrders(stop);
             // As an update, an inactive order leaves its price level and an active one is added
@@ -371,6 +360,21 @@ namespace SysaNo
                 book.addOrUpdateOrderRow(rec, false, stop, out recalcLayout);
             orderbookControl.onDataUpdated();
             tickChart.onDataUpdated();
+        }
+
+        /** Свои заявки (стоп-заявки) по инструменту окна, взятые под блокировкой таблицы. */
+        private List<OrderRecord> securityOrders(Connection conn, bool stop)
+        {
+            OrdersTable tbl = stop ? conn.StopOrdersTable : conn.OrdersTable;
+            tbl.Rwlocker.EnterReadLock();
+            try
+            {
+                return tbl.getAllOrders().Where(o => o.SecBoard == secBoard && o.SecCode == secCode).ToList();
+            }
+            finally
+            {
+                tbl.Rwlocker.ExitReadLock();
+            }
         }
 
         private void onUiThread(Action action)
@@ -520,18 +524,7 @@ namespace SysaNo
         {
             if (connection == null || secCode == null)
                 return;
-            OrdersTable tbl = stop ? connection.StopOrdersTable : connection.OrdersTable;
-            List<long> orderNos;
-            tbl.Rwlocker.EnterReadLock();
-            try
-            {
-                orderNos = tbl.getAllOrders().Where(o => (o.Status == "O" || o.Status == " ") && o.SecBoard == secBoard && o.SecCode == secCode)
-                    .Select(o => o.OrderNo).ToList();
-            }
-            finally
-            {
-                tbl.Rwlocker.ExitReadLock();
-            }
+            List<long> orderNos = securityOrders(connection, stop).Where(o => o.Status == "O" || o.Status == " ").Select(o => o.OrderNo).ToList();
             (stop ? connection.StopOrderDel : connection.OrderDel).Add(orderNos);
         }
 
