@@ -93,7 +93,7 @@ namespace UpdateLib
 			if (KillProcessPhaseStarted != null)
 				KillProcessPhaseStarted();
 
-			foreach (Process process in Process.GetProcesses().Where(x => x.ProcessName == Path.GetFileNameWithoutExtension(applicationPath) || runsUnderMono(x, applicationPath)))
+			foreach (Process process in Process.GetProcesses().Where(x => isUpdatee(x, applicationPath)))
 			{
 				if (KillProcess != null)
 					KillProcess(process.Id);
@@ -107,12 +107,14 @@ namespace UpdateLib
 		}
 
 		// Under Mono a program's process takes the runtime's name ("mono-sgen"); the exe it runs is
-		// the first argument after the runtime's options on its command line.
-		private static bool runsUnderMono(Process process, string applicationPath)
+		// the first argument after the runtime's options on its command line. Mono reads a process's
+		// name when asked, so one that has exited since the list was taken throws: it is no updatee.
+		private static bool isUpdatee(Process process, string applicationPath)
 		{
 			try
 			{
-				return process.ProcessName.StartsWith("mono") && Path.GetFileName(File.ReadAllText("/proc/" + process.Id + "/cmdline")
+				return process.ProcessName == Path.GetFileNameWithoutExtension(applicationPath)
+					|| process.ProcessName.StartsWith("mono") && Path.GetFileName(File.ReadAllText("/proc/" + process.Id + "/cmdline")
 					.Split('\0').Skip(1).FirstOrDefault(a => !a.StartsWith("-"))) == Path.GetFileName(applicationPath);
 			}
 			catch (Exception) { return false; }
