@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using Atentis.Connection;
 using SysaNo;
+using SysaNo.Errors;
 using TradingCoreLib;
 using Xunit;
 
@@ -52,19 +54,28 @@ namespace SuiteTests
         static int position(Connection c, string code) { return c.HoldingList.getHolding("TQBR", code).curQuantity; }
 
         [Fact]
-        public void WrongPasswordIsDenied()
+        public void WrongPasswordInANewWindowsConnectDialogIsLoggedAsAccessDenied()
         {
-            var states = new List<string>();
-            Connection denied = terminal.OnUi(() =>
+            terminal.Answer = f =>
             {
-                var c = new Connection(null, "127.0.0.1", 7800, Terminal.Login, "wrong", "");
-                c.Slot.evhSlotStateChanged += (s, e) => { lock (states) states.Add((e.State + " " + e.Message).Trim()); };
-                c.connect();
-                return c;
-            });
-            Terminal.Until(() => { lock (states) return states.Count == 3; });
-            Assert.Equal(new[] { "Connecting", "AccessDenied Неверный логин или пароль", "Disconnected" }, states);
-            Assert.False(denied.Synchronized);
+                if (f is ConnectForm)
+                    Terminal.connect(f, "wrong");
+                else if (f.Text == "Выход")
+                    f.DialogResult = DialogResult.Yes;  // «Закрыть окно»
+            };
+            try
+            {
+                terminal.OnUi(() => Terminal.click(terminal.MainForm, "menuItemNewWindow"));
+                MainForm denied = terminal.OnUi(() => Program.AppContext.MainForms.Last());
+                Terminal.Until(() => terminal.OnUi(() => ErrorManager.Errors.Any(e => e.Message == "Доступ запрещен: 'Неверный логин или пароль'")));
+                Assert.False(denied.Connection.Synchronized);
+                terminal.OnUi(() => denied.Close());
+                Assert.Equal(new[] { terminal.MainForm }, terminal.OnUi(() => Program.AppContext.MainForms.ToArray()));
+            }
+            finally
+            {
+                terminal.Answer = null;
+            }
         }
 
         [Fact]

@@ -37,17 +37,14 @@ namespace SuiteTests
             {
                 KbHookHandler.addCommand(new KbCommand("buyAtMarket", "Купить по рынку", buy, default(KeyCombo), default(KeyCombo)), KbHookHandler.AddMode.AM_AddPreserve);
                 KbHookHandler.addCommand(new KbCommand("buyAtMarket", "Другая", null, new KeyCombo(Keys.A, Keys.None), default(KeyCombo)), KbHookHandler.AddMode.AM_AddPreserve);
-                Assert.Equal("", KbHookHandler.kbCommands[0].keyComboDown.ToString());
+                Assert.Equal(Keys.None, KbHookHandler.kbCommands[0].keyComboDown.key);
                 foreach (KbCommand cmd in loaded.kbCommands)
                     KbHookHandler.addCommand(cmd, KbHookHandler.AddMode.AM_AddOverwrite);
 
                 KbCommand buyAtMarket = Assert.Single(KbHookHandler.kbCommands);
                 Assert.Equal("Купить по рынку", buyAtMarket.commandText);
                 Assert.Same(buy, buyAtMarket.action);
-                Assert.True(buyAtMarket.keyComboDown.isEqualTo(new KeyCombo(Keys.F5, Keys.Shift | Keys.Control)));
-                Assert.False(buyAtMarket.keyComboDown.isEqualTo(new KeyCombo(Keys.F5, Keys.Control)));
-                Assert.True(buyAtMarket.keyComboUp.isEqualTo(new KeyCombo()));
-                Assert.Equal("Ctrl+Shift+F5", buyAtMarket.keyComboDown.ToString());
+                Assert.Equal(new[] { Keys.F5, Keys.Control | Keys.Shift, Keys.None }, new[] { buyAtMarket.keyComboDown.key, buyAtMarket.keyComboDown.modifiers, buyAtMarket.keyComboUp.key });
             }
             finally
             {

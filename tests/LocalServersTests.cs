@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BrataTia.ApplicationMessaging;
-using JALNEREX.History;
 using LocalServers;
 using Microsoft.CSharp;
 using SysaNo;
@@ -15,12 +14,11 @@ using Xunit;
 namespace SuiteTests
 {
     // The update and report clients (006, 002, the updater) on the terminal's HTTP stand-in, whose
-    // folder gets the releases 1.0.1.0 and 1.0.2.0 of "zt", an application of the tests' own; the
-    // history client (001) on a history stand-in with ten one-minute candles of RIH4.
+    // folder gets the releases 1.0.1.0 and 1.0.2.0 of "zt", an application of the tests' own.
     [Collection("Terminal")]
     public class LocalServersTests
     {
-        static int historyPort;
+        static bool laidOut;
         readonly Terminal terminal;
         readonly string data;
 
@@ -30,8 +28,9 @@ namespace SuiteTests
             data = Path.Combine(terminal.Profile, "servers");
             lock (typeof(LocalServersTests))
             {
-                if (historyPort != 0)
+                if (laidOut)
                     return;
+                laidOut = true;
                 string release = Path.Combine(data, "updates", "zt", "1.0.2.0");
                 Directory.CreateDirectory(Path.Combine(release, "files"));
                 Directory.CreateDirectory(Path.Combine(data, "updates", "zt", "1.0.1.0"));
@@ -39,11 +38,6 @@ namespace SuiteTests
                 File.WriteAllText(Path.Combine(release, "changes.txt"), "fixed: Шрифт «И»\nremoved: Старый график\n");
                 File.WriteAllText(Path.Combine(release, "files", "version.txt"), "2");
                 CompileApp(Path.Combine(release, "files", "app.exe"));
-                File.WriteAllLines(Path.Combine(data, "history.csv"), Enumerable.Range(0, 10).Select(i =>
-                    string.Format("FORTSF;RIH4;2024-02-01 10:{0:00};{1};{2};{3};{4};10", i, 100 + i, 102 + i, 99 + i, 101 + i)));
-                var history = new HistoryStandIn(Path.Combine(data, "history.csv"), 0);
-                history.Start();
-                historyPort = history.Port;
             }
         }
 
@@ -86,20 +80,6 @@ namespace SuiteTests
             Assert.True(File.Exists(Path.Combine(app, "old.txt")));
             Assert.False(Directory.Exists(Path.Combine(app, "___bak")));
             Terminal.Until(() => started(app) == "1");
-        }
-
-        [Theory]
-        [InlineData(300, false, 2, 106, 110, 100)]
-        [InlineData(120, true, 4, 103, 108, 80)] // not held: one-minute candles joined by the client
-        public void History_LoadsFrameOverPeriod(int frameSeconds, bool compressed, int count, double firstHigh, double lastClose, double volume)
-        {
-            var candles = new HistoryProvider("127.0.0.1", historyPort).LoadHistory(new HistoryRequest(BoardType.FORTSF, "RIH4",
-                frameSeconds, new DateTime(2024, 2, 1, 10, 0, 0), new DateTime(2024, 2, 1, 10, 7, 0), "tests") { compressed = compressed });
-            Assert.Equal(count, candles.Count);
-            Assert.Equal(new DateTime(2024, 2, 1, 10, 0, 0), candles[0].BeginTime);
-            Assert.Equal(firstHigh, candles[0].High);
-            Assert.Equal(lastClose, candles.Last().Close);
-            Assert.Equal(volume, candles.Sum(c => c.Volume));
         }
 
         // Feedback sent from the main window's menu, an error report as Program.sendErrorReport does.

@@ -144,6 +144,33 @@ namespace SuiteTests
             }
         }
 
+        // A click in the price column takes the price into «Цена»; with Shift held on the display
+        // it trades the opposite side at that price (OrderbookControl reads Shift through Utils.isKeyDown).
+        [Fact]
+        public void PriceClickFillsTheLimitPrice_WithShiftItTradesTheOppositeSide()
+        {
+            using (var w = new Window(terminal, "SBER", 300.10))
+            {
+                w.Click(299.90, OrderbookColumnType.Price, MouseButtons.Left);
+                Assert.Equal(299.90m, terminal.OnUi(() => ((NumericUpDown)typeof(OrderbookForm).GetField("numLimitPrice", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w.Form)).Value));
+
+                int position = w.Position, before = w.Orders(false).Count;
+                Win32HostTests.xdotool("keydown shift");
+                try
+                {
+                    w.Click(299.90, OrderbookColumnType.Price, MouseButtons.Left);
+                    Terminal.Until(() => w.Position == position - 1);
+                    w.Click(300.10, OrderbookColumnType.Price, MouseButtons.Left);
+                    Terminal.Until(() => w.Position == position);
+                }
+                finally
+                {
+                    Win32HostTests.xdotool("keyup shift");
+                }
+                Assert.Equal(new[] { "S299.9", "B300.1" }, w.Orders(false).Skip(before).Select(o => o.BuySell + o.Price.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            }
+        }
+
         [Fact]
         public void MarketBuyFills_HotkeyFlipsOnActiveBook_ClosePositionFlattens()
         {

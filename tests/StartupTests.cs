@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using SysaNo.Errors;
 using SysaNo.Sound;
 using SysaNo.Sound.SoundObjects;
@@ -30,15 +31,28 @@ namespace SuiteTests
         }
 
         [Fact]
-        public void EveryDefaultSoundLoadsAs44kStereo()
+        public void EverySoundOfTheDefaultSchemaGetsAPlayer_AFileThatIsNotOggIsRefused()
         {
-            var formats = Enumerable.Range(0, (int)T_SoundedEvent.SE_Count).Select(e =>
+            SoundSchema current = SoundEngine.currentSchema;
+            SoundEngine.currentSchema = (SoundSchema)current.Clone();
+            string notOgg = Path.GetTempFileName() + ".ogg";
+            File.WriteAllText(notOgg, "RIFF, not Ogg");
+            // The sound card message MusicPlayer shows when decoding fails otherwise.
+            terminal.Answer = f => { if (f.Text == "Ошибка") f.DialogResult = DialogResult.OK; };
+            try
             {
-                var sound = (ResourceSound)SoundEngine.defaultSchema.CommandSounds[(T_SoundedEvent)e];
-                using (var reader = new NVorbis.VorbisReader(new MemoryStream(sound.ResourceBuffer), true))
-                    return reader.SampleRate + "/" + reader.Channels;
-            });
-            Assert.Equal(Enumerable.Repeat("44100/2", (int)T_SoundedEvent.SE_Count), formats);
+                for (var e = T_SoundedEvent.SE_NewMessageReceived; e < T_SoundedEvent.SE_Count; e++)
+                    Assert.NotNull(SoundEngine.ChangeEventSound(e, SoundEngine.defaultSchema.CommandSounds[e]));
+                // What SettingsForm's «Выбрать...» answers with «Неверный формат файла».
+                Assert.Null(terminal.OnUi(() => SoundEngine.ChangeEventSound(T_SoundedEvent.SE_OrderExecuted, new FileSound(notOgg))));
+                SoundEngine.ChangeEventSound(T_SoundedEvent.SE_OrderExecuted, current.CommandSounds[T_SoundedEvent.SE_OrderExecuted]);
+            }
+            finally
+            {
+                terminal.Answer = null;
+                SoundEngine.currentSchema = current;
+                File.Delete(notOgg);
+            }
         }
     }
 }

@@ -95,16 +95,9 @@ namespace SuiteTests
                 FormsSeen.Add(f.Name == "" ? f.Text : f.Name);
                 if (f is EulaForm)
                     click(f, accept ? "btnAccept" : "btnDecline");
-                else if (f is ConnectForm)
-                {
-                    var p = (ConnectParamsCtrl)f.Controls.Find("connParamsDef", true)[0];
-                    p.comboBoxServer.Text = "127.0.0.1";
-                    p.numPort.Value = 7800;
-                    p.textBoxUserName.Text = Login;
-                    p.textBoxPassword.Text = Password;
-                    click(f, "btnConnect");
-                }
-                else if (f is MainForm)
+                else if (f is ConnectForm && Answer == null)
+                    connect(f, Password);
+                else if (f is MainForm && MainForm == null)
                     MainForm = (MainForm)f;
                 else if (f is SecuritiesSelectForm)
                 {
@@ -116,6 +109,17 @@ namespace SuiteTests
                 else if (Answer != null)
                     Answer(f);
             }
+        }
+
+        // Logs in to the trading stand-in from the connect dialog.
+        internal static void connect(Form f, string password)
+        {
+            var p = (ConnectParamsCtrl)f.Controls.Find("connParamsDef", true)[0];
+            p.comboBoxServer.Text = "127.0.0.1";
+            p.numPort.Value = 7800;
+            p.textBoxUserName.Text = Login;
+            p.textBoxPassword.Text = password;
+            click(f, "btnConnect");
         }
 
         // Presses a button, tool bar button or menu item of the window by its name.

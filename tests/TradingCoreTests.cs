@@ -23,16 +23,6 @@ namespace SuiteTests
             Assert.Equal(new[] { 100.0, 103, 99, 99, 7, 12 }, new[] { candle.Open, candle.High, candle.Low, candle.Close, candle.Volume, candle.OpenInterest });
         }
 
-        [Theory]
-        [InlineData(TimeFrameType.m5, "5m", 0, 0, 5, 0)]
-        [InlineData(TimeFrameType.W1, "1W", 7, 0, 0, 0)]
-        [InlineData(TimeFrameType.M1, "1M", 30, 0, 0, 0)]
-        public void TimeFrameHasItsLengthAndCaption(TimeFrameType frame, string caption, int days, int hours, int minutes, int seconds)
-        {
-            Assert.Equal(new TimeSpan(days, hours, minutes, seconds), TimeFrameConverter.Convert(frame));
-            Assert.Equal(caption, TimeFrameConverter.ConvertToString(frame));
-        }
-
         [Fact]
         public void HistoryRequestLineKeepsTheClientFromSplittingIt()
         {

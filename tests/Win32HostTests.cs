@@ -2,9 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using System.Windows.Forms;
 using OggDecoder;
-using SysaNo;
 using SysaNo.Sound;
 using SysaNo.Sound.SoundObjects;
 using Xunit;
@@ -26,22 +24,6 @@ namespace SuiteTests
             using (var p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
                 Assert.True(p.WaitForExit(10000));
             Thread.Sleep(100);
-        }
-
-        [Fact]
-        public void ShiftHeldOnTheDisplayIsSeenByIsKeyDown()
-        {
-            Assert.False(Utils.isKeyDown(Keys.ShiftKey));
-            xdotool("keydown shift");
-            try
-            {
-                Assert.True(Utils.isKeyDown(Keys.ShiftKey));
-            }
-            finally
-            {
-                xdotool("keyup shift");
-            }
-            Assert.False(Utils.isKeyDown(Keys.ShiftKey));
         }
 
         [Fact]

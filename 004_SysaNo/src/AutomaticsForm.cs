@@ -219,10 +219,10 @@ namespace SysaNo
       if (!validateIndent())
       {
         MessageBox.Show(this, "Значение изменения цены не может быть равно нулю!", "Некорректные настройки автоматики");
-        // btnOK carries DialogResult.OK, so clearing it here keeps the form open and skips the
-        // save in FormClosed.
-        this.DialogResult = DialogResult.None;
       }
+      else
+        // Only valid settings close the form with OK, which FormClosed saves.
+        this.DialogResult = DialogResult.OK;
     }
 
     private void checkBoxParamGroup_CheckedChanged(object sender, EventArgs e)

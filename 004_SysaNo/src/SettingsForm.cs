@@ -217,8 +217,7 @@ namespace SysaNo
                 soundsGridView.Rows.Add(new object[] { 
                         SoundEngine.commandPrintableNames[i],
                         null,
-                        null,
-                        true
+                        null
                     }
                 );
             }
@@ -651,9 +650,10 @@ namespace SysaNo
 
                     // Rebuilding the rows resets the scroll position, so the first visible row is
                     // saved and restored around it.
-                    int previouslyDisplayedRow = soundsGridView.FirstDisplayedCell.RowIndex;
+                    int previouslyDisplayedRow = soundsGridView.FirstDisplayedCell?.RowIndex ?? -1;
                     populateSoundsGridViewWithData();
-                    soundsGridView.FirstDisplayedScrollingRowIndex = previouslyDisplayedRow;
+                    if (previouslyDisplayedRow >= 0)
+                        soundsGridView.FirstDisplayedScrollingRowIndex = previouslyDisplayedRow;
                 });
 
                 // The grid reuses its combo editing control. Without the unhooking below, each
