@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Atentis.Connection;
 using SysaNo;
 using TradingCoreLib;
@@ -112,6 +114,48 @@ namespace SuiteTests
             Assert.Equal(new object[] { "S", "M", 6985.00, "" }, new object[] { child.BuySell, child.Status, child.Price, child.ExtRef });
             Assert.Equal(6990.00, own.Trades.ListAll.ToList().Single(t => t.OrderNo == child.OrderNo).Price);
             other.Slot.Dispose();
+        }
+
+        // Take profit and stop loss 5 steps from the average price of a long SBER position, which
+        // the terminal enters from trader3's offer at 300.00; trader3 then trades at 300.05 (the
+        // take profit), whose market exit fills at the best bid of 299.90, below the stop loss.
+        [Fact]
+        public void TakeProfitFill_DoesNotSetOffTheStopLossOfTheSamePosition()
+        {
+            var other = new Slot { Server = "127.0.0.1", Port = 7800, Login = "trader3", Password = "pass3" };
+            string msg;
+            long no;
+            long[] numbers;
+            other.OpenConnection(out msg);
+            Action<string, string, double> trade = (side, type, price) => Assert.Equal(0,
+                other.AddOrderEx(null, side, type, "", "", "", "", "TQBR", "SBER", "", price, 1, "", "", null, out no, out msg, out numbers));
+            AutomaticsParams auto = Config.instance.getAutomaticsParams("TQBR", "SBER", true);
+            foreach (AutomaticsModeParams p in new[] { auto.stopLoss, auto.takeProfit })
+            {
+                p.priceMode = AutomaticsModeParams.PriceChangeMode.PriceStep;
+                p.priceSteps = 5;
+                p.enabled = true;
+            }
+            try
+            {
+                terminal.OnUi(() => own.Automatics.onParamsChanged(new[] { "TQBR", "SBER" }));
+                int start = position(own, "SBER");
+                trade("S", "L", 300.00);
+                long entry = send(own, "SBER", "B", "M", 0, 1);
+                Terminal.Until(() => position(own, "SBER") == start + 1);
+                trade("S", "L", 300.05);
+                trade("B", "M", 0);
+                Terminal.Until(() => position(own, "SBER") == 0);
+                Thread.Sleep(1000);
+                Assert.Equal(0, position(own, "SBER"));
+                Assert.Equal(new[] { "S" + (start + 1) }, own.OrdersTable.getAllOrders().ToList().Where(o => o.SecCode == "SBER" && o.OrderNo > entry).Select(o => o.BuySell + o.Quantity));
+            }
+            finally
+            {
+                auto.stopLoss.enabled = auto.takeProfit.enabled = false;
+                terminal.OnUi(() => own.Automatics.onParamsChanged(new[] { "TQBR", "SBER" }));
+                other.Dispose();
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SysaNo;
+using SysaNo.Errors;
 using Xunit;
 
 namespace SuiteTests
@@ -71,6 +72,17 @@ namespace SuiteTests
                     typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] {
                         new MouseEventArgs(button, 1, (col.x0 + col.x1) / 2, h + h / 2, 0) });
                 });
+            }
+
+            public NumericUpDown Field(string name)
+            {
+                return (NumericUpDown)typeof(OrderbookForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+            }
+
+            // Text typed into a number field of the window (quantity, price), as into its edit box.
+            public void Type(string field, string text)
+            {
+                terminal.OnUi(() => Field(field).Controls.OfType<TextBox>().Single().Text = text);
             }
 
             public int Position { get { return Conn.HoldingList.getHolding("TQBR", code).curQuantity; } }
@@ -163,6 +175,39 @@ namespace SuiteTests
                 terminal.OnUi(() => Terminal.click(w.Form, "btnClosePositions"));
                 Terminal.Until(() => w.Position == 0);
                 Assert.Equal(new[] { "B1", "S2", "B1" }, w.Orders(false).Select(o => o.BuySell + o.Quantity));
+            }
+        }
+
+        [Fact]
+        public void TypedQuantityAndPrice_AreTheOnesSent()
+        {
+            using (var w = new Window(terminal, "SBER", 300.10))
+            {
+                w.Type("numQuantity", "3");
+                w.Type("numLimitPrice", "299");
+                terminal.OnUi(() => Terminal.click(w.Form, "btnBuyLim"));
+                Terminal.Until(() => w.Orders(false).Any(o => o.Price == 299.00));
+                Assert.Equal(3, w.Orders(false).Single(o => o.Price == 299.00).Quantity);
+                terminal.OnUi(() => w.Field("numQuantity").Value = 1);  // the quantity the other tests' SBER windows take
+                terminal.OnUi(() => Terminal.click(w.Form, "btnDropOrders"));
+                Terminal.Until(() => w.Orders(false).Single(o => o.Price == 299.00).Status == "W");
+            }
+        }
+
+        // SBER trades within 270.00..330.00 (PRICEMIN..PRICEMAX of securities.csv).
+        [Fact]
+        public void OrderOutsideThePriceLimits_IsRefused_ItsMessageShowsInTheErrorLog()
+        {
+            using (var w = new Window(terminal, "SBER", 300.10))
+            {
+                w.Type("numLimitPrice", "400");
+                int errors = terminal.OnUi(() => ErrorManager.Errors.Count);
+                terminal.OnUi(() => Terminal.click(w.Form, "btnSellLim"));
+                Terminal.Until(() => terminal.OnUi(() => ErrorManager.Errors.Count > errors));
+                Assert.Equal("Не удалось выставить заявку: Цена вне допустимого диапазона", terminal.OnUi(() =>
+                    ((ListView)ErrorLogForm.Instance.Controls.Find("listViewErrors", true)[0]).Items[errors].SubItems[1].Text));
+                Assert.DoesNotContain(w.Orders(false), o => o.Price == 400.00);
+                terminal.OnUi(() => ErrorLogForm.Instance.Close());
             }
         }
     }

@@ -1351,11 +1351,13 @@ namespace SysaNo
                     string fltVal = stateKey == "" ? null : stateKey;
                     ((ToolStripMenuItem)mstatus.DropDownItems.Add(Utils.orderStatusMap[stateKey].textPlural, null, (s, evt) => {
                         // After the filter changes, the list size is re-read under the read lock
-                        // so it matches the filtered table.
+                        // so it matches the filtered table, and the list shows it from the top.
                         source.StateFilter = fltVal;
                         source.Rwlocker.EnterReadLock();
                         try {
                             list.VirtualListSize = source.Count;
+                            if (source.Count > 0)
+                                list.EnsureVisible(0);
                             list.Invalidate();
                         } finally {
                             source.Rwlocker.ExitReadLock();

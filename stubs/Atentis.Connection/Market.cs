@@ -274,6 +274,8 @@ namespace Atentis.Connection
                 return "Неверное количество";
             if (mktLim == "L" && price <= 0)
                 return "Неверная цена";
+            if (mktLim == "L" && sec.PriceMax > 0 && (price < sec.PriceMin || price > sec.PriceMax))
+                return "Цена вне допустимого диапазона";
             return null;
         }
 
@@ -432,8 +434,6 @@ namespace Atentis.Connection
             r.Balance -= q;
             Row t = R("TRADENO", tn, "TRADETIME", now, "SECBOARD", sec.Board, "SECCODE", sec.Code, "QUANTITY", q, "PRICE", p,
                 "TRADETYPE", "T", "ROWSTATE", (byte)(o.Buy ? 64 : 128), "PERIOD", "N");
-            allTrades.Add(t);
-            PostAll("ALL_TRADES", t);
             foreach (Ord x in new[] { o, r })
                 if (x.Acc != null)
                 {
@@ -451,6 +451,11 @@ namespace Atentis.Connection
             sec.High = Math.Max(sec.High, p);
             sec.Last = p;
             sec.Time = now;
+            // The parties' own trades, holdings and money go out before the print, so that what acts
+            // on the print sees the position the fill left.
+            Settle(sec, touched);
+            allTrades.Add(t);
+            PostAll("ALL_TRADES", t);
             PostAll("SECURITIES", SecRow(sec));
             nums.Add(tn);
             fired.AddRange(stops.Where(s => s.Status == "O" && s.Sec == sec && !fired.Contains(s) && (s.Buy ? p >= s.Alert : p <= s.Alert)));
