@@ -1,5 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,7 @@ using JALNEREX.History;
 using LocalServers;
 using Microsoft.CSharp;
 using SysaNo;
+using SysaNo.Updating;
 using UpdateLib;
 using Xunit;
 
@@ -58,6 +60,48 @@ namespace SuiteTests
             // The update form shows it as RTF: text beyond 7 bits goes as \uN escapes.
             Assert.Contains("\\b 1.0.2.0\\b0 \\line \t\\cf1\\b %\\b0  \\cf0 \\u1064?\\u1088?", UpdateInfoDownloader.GetChangelog("zt", "1.0.1.0").ToRtf());
             Assert.Empty(UpdateInfoDownloader.GetChangelog("zt", "1.0.2.0").VersionLogs);
+        }
+
+        // Действия → Обновить версию… in the terminal whose start-up check found no release: the one laid
+        // out since is offered, and «Отмена» closes the offer, with no other window and the terminal's
+        // window enabled again.
+        [Fact]
+        public void UpdateMenu_OffersNewerReleaseAndCancelClosesIt()
+        {
+            string release = Path.Combine(data, "updates", "af", "9.0.0.0");
+            Directory.CreateDirectory(release);
+            File.WriteAllText(Path.Combine(release, "changes.txt"), "added: Новое окно\n");
+            var seen = new List<string>();
+            Form loading = null;
+            terminal.Answer = f =>
+            {
+                if (f is CheckForUpdatesForm)
+                    loading = f;
+                else // on the window's own thread: the fixture may answer from the loading form's
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        seen.Add(f.Text);
+                        if (!(f is UpdateForm))
+                            f.Close();
+                        else
+                        {
+                            // The offer has closed the loading form, whose dialog then ends.
+                            Terminal.Until(() => !loading.IsHandleCreated);
+                            Terminal.click(f, "cancelUpdateButton");
+                        }
+                    }));
+            };
+            try
+            {
+                terminal.OnUi(() => Terminal.click(terminal.MainForm, "updateMenuButton"));
+            }
+            finally
+            {
+                terminal.Answer = null;
+                Directory.Delete(release, true);
+            }
+            Assert.Equal(new[] { "Обновление" }, seen);
+            Assert.True(terminal.OnUi(() => terminal.MainForm.Enabled && !Application.OpenForms.OfType<UpdateForm>().Any()));
         }
 
         [Fact]

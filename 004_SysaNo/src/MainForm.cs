@@ -1528,6 +1528,11 @@ namespace SysaNo
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null) {
+                // Under Mono the tray icon is not in the container, and owned forms (order books,
+                // working windows) are not disposed with their owner, as they are on Windows.
+                notifyIcon.Dispose();
+                foreach (Form f in OwnedForms)
+                    f.Dispose();
                 components.Dispose();
             }
             base.Dispose(disposing);

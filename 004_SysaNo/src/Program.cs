@@ -108,9 +108,15 @@ namespace SysaNo
 
             // interprocess synchronization
             bool firstLaunch;
-            // The mutex is owned for the whole process lifetime. GC.KeepAlive at the end of Main
-            // keeps it from being collected, which would release it and let a second copy start.
+            // The mutex and the lock are owned for the whole process lifetime. GC.KeepAlive at the
+            // end of Main keeps them from being collected, which would release them and let a
+            // second copy start.
             Mutex launchMutex = new Mutex(true, LaunchMutexName, out firstLaunch);
+            // Mono's named mutex is private to its process; a lock on a file of the profile is not.
+            Directory.CreateDirectory(userFilesDir);
+            FileStream launchLock = new FileStream(Path.Combine(userFilesDir, "launch.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            try { launchLock.Lock(0, 1); }
+            catch (IOException) { firstLaunch = false; }
             if (!firstLaunch)
             {
                 MessageBox.Show(
@@ -241,6 +247,7 @@ namespace SysaNo
 
             KbHookHandler.removeHook();
             GC.KeepAlive(launchMutex);
+            GC.KeepAlive(launchLock);
         }
 
         static Assembly currentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
@@ -286,6 +293,10 @@ namespace SysaNo
             finally
             {
                 Application.Exit();
+                // Under Mono Application.Exit raises no FormClosed, so the context's exit does not
+                // run, and it ends only the innermost message loop: the process is ended here.
+                if (appContext != null && appContext.MainForms.Count > 0)
+                    Environment.Exit(0);
             }
         }
         

@@ -22,6 +22,14 @@ namespace SysaNo.Updating
             UpdateManager.GetChangelog += UpdateManager_GetChangelog;
         }
 
+        // A check that found nothing never raises the events, so a closed form detaches here.
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            UpdateManager.GetLastVersion -= UpdateManager_GetLastVersion;
+            UpdateManager.GetChangelog -= UpdateManager_GetChangelog;
+            base.OnFormClosed(e);
+        }
+
         
 
         /// <summary>

@@ -189,7 +189,7 @@ namespace SysaNo.Updating
                     if (GetChangelog != null)
                         GetChangelog();
 
-                    // Load hides the loading form once this form appears. FormClosed disposes the
+                    // Load closes the loading form once this form appears. FormClosed disposes the
                     // loading form and restarts the timer.
                     currentUpdateForm.Load += result_Load;
                     currentUpdateForm.FormClosed += updateForm_FormClosed;
@@ -240,11 +240,12 @@ namespace SysaNo.Updating
 
         /// <summary>
         /// The loading form runs its dialog on a pool thread, so closing it from another thread
-        /// must go through Invoke.
+        /// must go through Invoke. Under Mono a dialog that has ended has no handle to invoke on,
+        /// though InvokeRequired stays true.
         /// </summary>
         private static void invokeCloseSupportingForm(System.Windows.Forms.DialogResult dialogResult)
         {
-            if (supportingCfuForm.InvokeRequired)
+            if (supportingCfuForm.InvokeRequired && supportingCfuForm.IsHandleCreated)
             {
                 supportingCfuForm.Invoke(new Action(() =>
                 {
@@ -266,20 +267,11 @@ namespace SysaNo.Updating
                 updateCancelled = true;
         }
 
-        // При загрузке формы обновления скрываем форму загрузки
+        // При загрузке формы обновления закрываем форму загрузки. Only hidden, under Mono its dialog
+        // would end without FormClosed and leave the windows it disabled disabled.
         private static void result_Load(object sender, EventArgs e)
         {
-            if (supportingCfuForm.InvokeRequired)
-            {
-                supportingCfuForm.Invoke(new Action(() =>
-                {
-                    supportingCfuForm.Visible = false;
-                }));
-            }
-            else
-            {
-                supportingCfuForm.Visible = false;
-            }
+            invokeCloseSupportingForm(System.Windows.Forms.DialogResult.OK);
         }
 
         // При закрытии формы обновлений проверка закончена -- снимаем блокировку.
@@ -291,7 +283,7 @@ namespace SysaNo.Updating
             // is harmless.
             updateLaunchTimer.Start();
 
-            if (supportingCfuForm.InvokeRequired)
+            if (supportingCfuForm.InvokeRequired && supportingCfuForm.IsHandleCreated)
             {
                 supportingCfuForm.Invoke(new Action(() =>
                 {
