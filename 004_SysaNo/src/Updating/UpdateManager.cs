@@ -267,8 +267,8 @@ namespace SysaNo.Updating
                 updateCancelled = true;
         }
 
-        // При загрузке формы обновления закрываем форму загрузки. Only hidden, under Mono its dialog
-        // would end without FormClosed and leave the windows it disabled disabled.
+        // При загрузке формы обновления закрываем форму загрузки. It is closed, not hidden: under Mono a
+        // hidden dialog ends without FormClosed, and the windows it disabled stay disabled.
         private static void result_Load(object sender, EventArgs e)
         {
             invokeCloseSupportingForm(System.Windows.Forms.DialogResult.OK);
