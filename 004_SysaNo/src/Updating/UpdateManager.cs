@@ -239,25 +239,25 @@ namespace SysaNo.Updating
         }
 
         /// <summary>
-        /// The loading form runs its dialog on a pool thread, so closing it from another thread
+        /// The loading form runs its dialog on a pool thread, so acting on it from another thread
         /// must go through Invoke. Under Mono a dialog that has ended has no handle to invoke on,
         /// though InvokeRequired stays true.
         /// </summary>
-        private static void invokeCloseSupportingForm(System.Windows.Forms.DialogResult dialogResult)
+        private static void onSupportingFormThread(Action action)
         {
             if (supportingCfuForm.InvokeRequired && supportingCfuForm.IsHandleCreated)
-            {
-                supportingCfuForm.Invoke(new Action(() =>
-                {
-                    supportingCfuForm.DialogResult = dialogResult;
-                    supportingCfuForm.Close();
-                }));
-            }
+                supportingCfuForm.Invoke(action);
             else
+                action();
+        }
+
+        private static void invokeCloseSupportingForm(System.Windows.Forms.DialogResult dialogResult)
+        {
+            onSupportingFormThread(() =>
             {
                 supportingCfuForm.DialogResult = dialogResult;
                 supportingCfuForm.Close();
-            }
+            });
         }
 
         private static void supportingCfuForm_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
@@ -283,19 +283,11 @@ namespace SysaNo.Updating
             // is harmless.
             updateLaunchTimer.Start();
 
-            if (supportingCfuForm.InvokeRequired && supportingCfuForm.IsHandleCreated)
-            {
-                supportingCfuForm.Invoke(new Action(() =>
-                {
-                    supportingCfuForm.Close();
-                    supportingCfuForm.Dispose();
-                }));
-            }
-            else
+            onSupportingFormThread(() =>
             {
                 supportingCfuForm.Close();
                 supportingCfuForm.Dispose();
-            }
+            });
         }
 
         /// <summary>
