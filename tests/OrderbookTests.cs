@@ -186,6 +186,12 @@ namespace SuiteTests
         [Fact]
         public void MarketBuyFills_HotkeyFlipsOnActiveBook_ClosePositionFlattens()
         {
+            // The main window's positions grid is repainted on its own thread only (under Mono a repaint
+            // from the connection's thread breaks a paint under way).
+            int offThread = 0;
+            InvalidateEventHandler count = (s, e) => { if (((Control)s).InvokeRequired) offThread++; };
+            var positions = terminal.OnUi(() => terminal.MainForm.Controls.Find("dataGridPositions", true)[0]);
+            positions.Invalidated += count;
             using (var w = new Window(terminal, "GAZP", 150.05))
             {
                 terminal.OnUi(() => Terminal.click(w.Form, "btnBuyAtMarket"));
@@ -203,6 +209,8 @@ namespace SuiteTests
                 Terminal.Until(() => w.Position == 0);
                 Assert.Equal(new[] { "B1", "S2", "B1" }, w.Orders(false).Select(o => o.BuySell + o.Quantity));
             }
+            positions.Invalidated -= count;
+            Assert.Equal(0, offThread);
         }
 
         [Fact]

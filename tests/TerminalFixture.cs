@@ -85,13 +85,18 @@ namespace SuiteTests
             AppDomain.CurrentDomain.ExecuteAssemblyByName(typeof(Program).Assembly.FullName);
         }
 
-        // Answers each window the terminal opens, as a user would.
+        // Answers each window the terminal opens, as a user would. Under Mono, Idle comes on every thread
+        // that runs a message loop, such as the update check's loading dialog.
         void drive(object sender, EventArgs e)
         {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            List<Form> forms;
+            try { forms = Application.OpenForms.Cast<Form>().ToList(); }
+            catch (InvalidOperationException) { return; }  // changed by another thread: the next Idle sees it
+            foreach (Form f in forms)
             {
-                if (!f.Visible || !driven.Add(f))
-                    continue;
+                lock (driven)
+                    if (!f.Visible || !driven.Add(f))
+                        continue;
                 FormsSeen.Add(f.Name == "" ? f.Text : f.Name);
                 if (f is EulaForm)
                     click(f, accept ? "btnAccept" : "btnDecline");

@@ -627,7 +627,11 @@ namespace SysaNo
             Table tbl_risk = connection.Slot.LookupTable("RISK_INFO");
 
             DataTable dt = tbl_risk.GetData();
-            DataView dv = new DataView(tbl.GetData());
+            // The grid shows a copy: the live table changes on the connection's thread, and a grid
+            // bound to it would be repainted from there. invalidateGrid rebinds it on each change.
+            DataView dv;
+            lock (tbl.GetData().Rows.SyncRoot)
+                dv = new DataView(tbl.GetData().Copy());
             dataGridPositions.DataSource = dv;
 
             if (dt.Rows.Count > 0)
@@ -690,7 +694,7 @@ namespace SysaNo
                     Utils.setupGridHeaders(dataGridPositions, positionsVisibleCols, positionsCaptions);
                 } else {
                     Table tbl_pos = connection.Slot.LookupTable("POSITIONS");
-                    DataTable dt_pos = tbl_pos.GetData();
+                    DataTable dt_pos = tbl_pos.GetData().Copy();
 
                     dataGridPositions.DataSource = new DataView(dt_pos);
                     Utils.setupGridHeaders(dataGridPositions, positionsVisibleCols, positionsCaptions);

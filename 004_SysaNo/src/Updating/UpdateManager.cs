@@ -164,6 +164,8 @@ namespace SysaNo.Updating
                 // Мы не можем использовать класс Looper в случае, если мы работаем с асинхронным потоком.
                 // Очень грустно, но обновление формы загрузки будет идти через invoke.
                 ThreadPool.QueueUserWorkItem((object stateinfo) => { supportingCfuForm.ShowDialog(); }); // ShowDialog сам не переводит поток
+                // Closed before it is on screen, its dialog would start afterwards and never end.
+                supportingCfuForm.formLoaded.WaitOne();
 
                 // A version string that cannot be parsed counts as "no update", the same as an
                 // equal or older version.
