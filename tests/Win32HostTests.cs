@@ -33,6 +33,10 @@ namespace SuiteTests
             var start = new byte[1024];
             new OggDecodeStream(new MemoryStream(sound.ResourceBuffer)).Read(start, 0, start.Length);
             string pcm = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "waveout.pcm");
+            // The connection's sound may still play on the one shared device. Its timer or its playback
+            // thread, ending, can stop a sound started just then, so this one starts on an idle device.
+            Terminal.Until(() => SoundEngine.MusicPlayers[T_SoundedEvent.SE_OrderExecuted].State == NAudio.Wave.PlaybackState.Stopped);
+            Thread.Sleep(500);
             long before = File.Exists(pcm) ? new FileInfo(pcm).Length : 0;
 
             SoundEngine.PlayEventSound(T_SoundedEvent.SE_OrderExecuted);
