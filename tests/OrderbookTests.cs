@@ -164,7 +164,7 @@ namespace SuiteTests
             using (var w = new Window(terminal, "SBER", 300.10))
             {
                 w.Click(299.90, OrderbookColumnType.Price, MouseButtons.Left);
-                Assert.Equal(299.90m, terminal.OnUi(() => ((NumericUpDown)typeof(OrderbookForm).GetField("numLimitPrice", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w.Form)).Value));
+                Assert.Equal(299.90m, terminal.OnUi(() => w.Field("numLimitPrice").Value));
 
                 int position = w.Position, before = w.Orders(false).Count;
                 Win32HostTests.xdotool("keydown shift");
