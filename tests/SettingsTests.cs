@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -25,10 +26,21 @@ namespace SuiteTests
             get { return File.ReadAllText(Path.Combine(Program.UserFilesDir, "config.xml")); }
         }
 
+        // Text typed into a number field of a dialog; leaving the field (Tab) validates it. Under
+        // Mono the field's Value then stays as it was through the next typed edit.
+        static void type(Form f, string field, string text, bool leave = false)
+        {
+            var num = (NumericUpDown)f.Controls.Find(field, true)[0];
+            num.Controls.OfType<TextBox>().Single().Text = text;
+            if (leave)
+                typeof(NumericUpDown).GetMethod("ValidateEditText", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(num, null);
+        }
+
         [Fact]
-        public void SettingsDialog_OkKeepsANewHotkeyBindingAndTheHistoryServer()
+        public void SettingsDialog_OkKeepsANewHotkeyBindingTheHistoryServerAndACorrectedNumber()
         {
             string historyServer = Config.instance.dataSettings.historyServer;
+            int orderLifeTime = Config.instance.tradingSettings.orderLifeTimeDays;
             terminal.Answer = f =>
             {
                 if (f is KeyBindForm)
@@ -45,6 +57,8 @@ namespace SuiteTests
                         typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                             .Invoke(keys, new object[] { new DataGridViewCellEventArgs(keys.Columns["keyComboDown"].Index, row) });
                         f.Controls.Find("textBoxHistoryServerAddress", true)[0].Text = "127.0.0.1:4999";
+                        type(f, "numOrderLifeTime", "5000", true);  // shown as 999, the maximum
+                        type(f, "numOrderLifeTime", "3");
                         Terminal.click(f, "btnOK");
                     }));
             };
@@ -56,22 +70,25 @@ namespace SuiteTests
                 Assert.Equal("127.0.0.1:4999", saved.dataSettings.historyServer);
                 KeyCombo buy = saved.kbCommands.Single(c => c.id == "buyAtMarket").keyComboDown;
                 Assert.Equal(new[] { Keys.F11, Keys.Control | Keys.Shift }, new[] { buy.key, buy.modifiers });
+                Assert.Equal(3, saved.tradingSettings.orderLifeTimeDays);
             }
             finally
             {
                 terminal.Answer = null;
                 Config.instance.dataSettings.historyServer = historyServer;
+                Config.instance.tradingSettings.orderLifeTimeDays = orderLifeTime;
                 Config.instance.save();
             }
         }
 
         [Fact]
-        public void AutomaticsDialog_RefusesAZeroTakeProfitAndStaysOpenSavingNothing()
+        public void AutomaticsDialog_RefusesAZeroTakeProfitStayingOpen_KeepsTheCorrectedOne()
         {
-            OrderbookForm book = terminal.OpenOrderbook("LKOH");
+            // RIH6: no test holds it, so its take profit places no order.
+            OrderbookForm book = terminal.OpenOrderbook("RIH6");
             Config.instance.save();
             string before = ConfigXml;
-            bool openAfterRefusal = false;
+            var refusals = new List<bool>();  // each: the dialog stayed open and config.xml unchanged
             Form automatics = null;
             terminal.Answer = f =>
             {
@@ -79,8 +96,8 @@ namespace SuiteTests
                 {
                     automatics = f;
                     ((CheckBox)f.Controls.Find("checkBoxTakeProfit", true)[0]).Checked = true;
-                    ((NumericUpDown)f.Controls.Find("numProfitPercent", true)[0]).Value = 0;
                     ((RadioButton)f.Controls.Find("radioProfitPercent", true)[0]).Checked = true;
+                    type(f, "numProfitPercent", "0", true);
                     f.BeginInvoke((Action)(() => Terminal.click(f, "btnOK")));
                 }
                 else if (f.Text == "Некорректные настройки автоматики")
@@ -88,16 +105,19 @@ namespace SuiteTests
                     f.Close();
                     automatics.BeginInvoke((Action)(() =>
                     {
-                        openAfterRefusal = automatics.Visible;
-                        Terminal.click(automatics, "btnCancel");
+                        refusals.Add(automatics.Visible && ConfigXml == before);
+                        if (refusals.Count == 1)
+                            type(automatics, "numProfitPercent", "2");
+                        Terminal.click(automatics, refusals.Count == 1 ? "btnOK" : "btnCancel");
                     }));
                 }
             };
             try
             {
                 terminal.OnUi(() => Terminal.click(book, "btnAutomatics"));
-                Assert.True(openAfterRefusal);
-                Assert.Equal(before, ConfigXml);
+                Assert.Equal(new[] { true }, refusals);
+                AutomaticsModeParams takeProfit = Config.load().getAutomaticsParams("SPBFUT", "RIH6", false).takeProfit;
+                Assert.Equal(new object[] { true, 2.0 }, new object[] { takeProfit.enabled, takeProfit.percent });
             }
             finally
             {

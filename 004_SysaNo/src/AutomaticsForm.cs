@@ -111,26 +111,26 @@ namespace SysaNo
         ap.trailingStop.priceMode = AutomaticsModeParams.PriceChangeMode.PriceStep;
 
 
-      ap.stopLoss.percent = (double)numLossPercent.Value;
-      ap.stopLoss.priceSteps = (int)numLossPriceStep.Value;
+      ap.stopLoss.percent = (double)Utils.shown(numLossPercent);
+      ap.stopLoss.priceSteps = (int)Utils.shown(numLossPriceStep);
 
-      ap.takeProfit.percent = (double)numProfitPercent.Value;
-      ap.takeProfit.priceSteps = (int)numProfitPriceStep.Value;
+      ap.takeProfit.percent = (double)Utils.shown(numProfitPercent);
+      ap.takeProfit.priceSteps = (int)Utils.shown(numProfitPriceStep);
 
-      ap.trailingStop.percent = (double)numTrailingPercent.Value;
-      ap.trailingStop.priceSteps = (int)numTrailingPriceStep.Value;
+      ap.trailingStop.percent = (double)Utils.shown(numTrailingPercent);
+      ap.trailingStop.priceSteps = (int)Utils.shown(numTrailingPriceStep);
 
 
-      ap.stopLoss.timeoutSec = (int)numLossTimeout.Value;
-      ap.takeProfit.timeoutSec = (int)numProfitTimeout.Value;
+      ap.stopLoss.timeoutSec = (int)Utils.shown(numLossTimeout);
+      ap.takeProfit.timeoutSec = (int)Utils.shown(numProfitTimeout);
 
       ap.stopLoss.exitMode = (AutomaticsModeParams.T_ExitMode)comboBoxLossExitMode.SelectedIndex;
       ap.takeProfit.exitMode = (AutomaticsModeParams.T_ExitMode)comboBoxProfitExitMode.SelectedIndex;
       ap.trailingStop.exitMode = (AutomaticsModeParams.T_ExitMode)comboTrailingExitMode.SelectedIndex;
 
-      ap.stopLoss.exitIndent = (int)numLossExitIndent.Value;
-      ap.takeProfit.exitIndent = (int)numProfitExitIndent.Value;
-      ap.trailingStop.exitIndent = (int)numTrailingExitIndent.Value;
+      ap.stopLoss.exitIndent = (int)Utils.shown(numLossExitIndent);
+      ap.takeProfit.exitIndent = (int)Utils.shown(numProfitExitIndent);
+      ap.trailingStop.exitIndent = (int)Utils.shown(numTrailingExitIndent);
     }
 
     /// <summary>
@@ -145,12 +145,12 @@ namespace SysaNo
         {
           // Values are compared after rounding to two places. For example, 0.004 rounds to 0 and
           // is rejected, while 0.005 rounds to 0.01 and passes.
-          if (Math.Round((double)this.numLossPercent.Value, 2, MidpointRounding.AwayFromZero) == 0)
+          if (Math.Round((double)Utils.shown(this.numLossPercent), 2, MidpointRounding.AwayFromZero) == 0)
             return false;
         }
         else if (this.radioLossPriceStep.Checked)
         {
-          if ((int)this.numLossPriceStep.Value == 0)
+          if ((int)Utils.shown(this.numLossPriceStep) == 0)
             return false;
         }
       }
@@ -159,12 +159,12 @@ namespace SysaNo
       {
         if (this.radioProfitPercent.Checked)
         {
-          if (Math.Round((double)this.numProfitPercent.Value, 2, MidpointRounding.AwayFromZero) == 0)
+          if (Math.Round((double)Utils.shown(this.numProfitPercent), 2, MidpointRounding.AwayFromZero) == 0)
             return false;
         }
         else if (this.radioProfitPriceStep.Checked)
         {
-          if ((int)this.numProfitPriceStep.Value == 0)
+          if ((int)Utils.shown(this.numProfitPriceStep) == 0)
             return false;
         }
       }
@@ -173,12 +173,12 @@ namespace SysaNo
       {
         if (this.radioTrailingModePercent.Checked)
         {
-          if (Math.Round((double)this.numTrailingPercent.Value, 2, MidpointRounding.AwayFromZero) == 0)
+          if (Math.Round((double)Utils.shown(this.numTrailingPercent), 2, MidpointRounding.AwayFromZero) == 0)
             return false;
         }
         else if (this.radioTrailingModePriceStep.Checked)
         {
-          if ((int)this.numTrailingPriceStep.Value == 0)
+          if ((int)Utils.shown(this.numTrailingPriceStep) == 0)
             return false;
         }
       }

@@ -85,16 +85,6 @@ namespace SysaNo
             num.Value = Math.Max(num.Minimum, Math.Min(num.Maximum, value));
         }
 
-        // The number the field shows. Mono's NumericUpDown can keep its old Value after a typed
-        // edit, where .NET's Value getter validates the text first.
-        private static decimal shown(NumericUpDown num)
-        {
-            decimal value;
-            if (decimal.TryParse(num.Text, out value))
-                setNum(num, value);
-            return num.Value;
-        }
-
         private void applyOrderParams(OrderbookWindowSettings ows)
         {
             setNum(numQuantity, ows.quantity);
@@ -518,7 +508,7 @@ namespace SysaNo
             if (connection == null || secInfo == null || (mktLim == "L" && price <= 0))
                 return;
             string err;
-            if (!connection.addOrder(secBoard, secCode, buySell, mktLim, Math.Round(price, secInfo.decimals), (int)shown(numQuantity), extRef(), out err))
+            if (!connection.addOrder(secBoard, secCode, buySell, mktLim, Math.Round(price, secInfo.decimals), (int)Utils.shown(numQuantity), extRef(), out err))
                 ErrorManager.AddError(new ApplicationError(string.Format("Не удалось выставить заявку: {0}", err)));
         }
 
@@ -550,12 +540,12 @@ namespace SysaNo
 
         public void btnBuyLim_Click(object sender, EventArgs e)
         {
-            sendOrder("B", "L", (double)shown(numLimitPrice));
+            sendOrder("B", "L", (double)Utils.shown(numLimitPrice));
         }
 
         public void btnSellLim_Click(object sender, EventArgs e)
         {
-            sendOrder("S", "L", (double)shown(numLimitPrice));
+            sendOrder("S", "L", (double)Utils.shown(numLimitPrice));
         }
 
         public void btnBuyAsk_Click(object sender, EventArgs e)
@@ -649,7 +639,7 @@ namespace SysaNo
             string err;
             double price = Math.Round(row.Price, secInfo.decimals);
             if (!connection.addStopOrder(secBoard, secCode, row.RowType == OrderbookRowType.Bid ? "S" : "B", "M",
-                    price, price, (int)shown(numQuantity), extRef(), out err))
+                    price, price, (int)Utils.shown(numQuantity), extRef(), out err))
                 ErrorManager.AddError(new ApplicationError(string.Format("Не удалось выставить стоп-заявку: {0}", err)));
         }
 

@@ -294,9 +294,13 @@ namespace SysaNo
             {
                 Application.Exit();
                 // Under Mono Application.Exit raises no FormClosed, so the context's exit does not
-                // run, and it ends only the innermost message loop: the process is ended here.
+                // run, and it ends only the innermost message loop: the process is ended here,
+                // after the hook is removed as Main removes it, since Mono waits for its thread.
                 if (appContext != null && appContext.MainForms.Count > 0)
+                {
+                    KbHookHandler.removeHook();
                     Environment.Exit(0);
+                }
             }
         }
         

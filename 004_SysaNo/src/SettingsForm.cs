@@ -267,7 +267,7 @@ namespace SysaNo
                 ((ProfileDirModeComboItem)comboProfileDirMode.SelectedItem).mode;
             cfg.globalOrderbookSettings.marketProfileTimeRangeMode =
                 ((ProfileTimeUnitComboItem)comboVolProfileTimeUnits.SelectedItem).mode;
-            cfg.globalOrderbookSettings.marketProfileTimeRangeValue = (int)numVolProfileTime.Value;
+            cfg.globalOrderbookSettings.marketProfileTimeRangeValue = (int)Utils.shown(numVolProfileTime);
 
 
             cfg.appearance = (GlobalAppearanceSettings)propertyGridAppearance.SelectedObject;
@@ -288,10 +288,10 @@ namespace SysaNo
             cfg.orderListColorsBg = (OrdersListColorSettings)propertyGridOrdersBg.SelectedObject;
 
             TradingSettings tradingCfg = Config.instance.tradingSettings;
-            tradingCfg.orderLifeTimeDays = (int)numOrderLifeTime.Value;
+            tradingCfg.orderLifeTimeDays = (int)Utils.shown(numOrderLifeTime);
             tradingCfg.useTransactionalConnection = checkBoxUseTransactionalConnection.Checked;
             tradingCfg.realAvgPrice = checkBox_realAvgPrice.Checked;
-            tradingCfg.refreshPeriod = (int)refreshPeriodBox.Value;
+            tradingCfg.refreshPeriod = (int)Utils.shown(refreshPeriodBox);
 
             AutoupdateSettings autoupdateCfg = Config.instance.autoupdateSettings;
             autoupdateCfg.checkUpdates = checkBoxCheckUpdates.Checked;
