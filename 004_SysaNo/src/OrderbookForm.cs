@@ -80,19 +80,14 @@ namespace SysaNo
             openBook();
         }
 
-        private static void setNum(NumericUpDown num, decimal value)
-        {
-            num.Value = Math.Max(num.Minimum, Math.Min(num.Maximum, value));
-        }
-
         private void applyOrderParams(OrderbookWindowSettings ows)
         {
-            setNum(numQuantity, ows.quantity);
-            setNum(numLimitPrice, ows.limitPrice);
-            setNum(numIndent, ows.indent);
-            setNum(numLadderIndent, ows.ladderIndent);
-            setNum(numLadderSteps, ows.ladderNumSteps);
-            setNum(numLadderStepSize, ows.ladderStepSize);
+            Utils.setNum(numQuantity, ows.quantity);
+            Utils.setNum(numLimitPrice, ows.limitPrice);
+            Utils.setNum(numIndent, ows.indent);
+            Utils.setNum(numLadderIndent, ows.ladderIndent);
+            Utils.setNum(numLadderSteps, ows.ladderNumSteps);
+            Utils.setNum(numLadderStepSize, ows.ladderStepSize);
         }
 
         public OrderbookWindowSettings saveConfig()
@@ -650,7 +645,7 @@ namespace SysaNo
             if (shiftDown && row.RowType != OrderbookRowType.Spread)
                 sendOrder(row.RowType == OrderbookRowType.Bid ? "S" : "B", "L", row.Price);
             else
-                setNum(numLimitPrice, (decimal)row.Price);
+                Utils.setNum(numLimitPrice, (decimal)row.Price);
         }
 
         public void dropOrdersOnClick(List<long> orderNos)

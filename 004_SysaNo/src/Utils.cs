@@ -87,13 +87,18 @@ namespace SysaNo
 		[System.Runtime.InteropServices.DllImport("user32.dll")]
 		private static extern short GetAsyncKeyState(Keys vKey);
 
-		// The number the field shows, within its range. Mono's NumericUpDown can keep its old
-		// Value after a typed edit, where .NET's Value getter validates the text first.
+		public static void setNum(NumericUpDown num, decimal value)
+		{
+			num.Value = Math.Max(num.Minimum, Math.Min(num.Maximum, value));
+		}
+
+		// The number the field shows. Mono's NumericUpDown can keep its old Value after a typed
+		// edit, where .NET's Value getter validates the text first.
 		public static decimal shown(NumericUpDown num)
 		{
 			decimal value;
 			if (decimal.TryParse(num.Text, out value))
-				num.Value = Math.Max(num.Minimum, Math.Min(num.Maximum, value));
+				setNum(num, value);
 			return num.Value;
 		}
 
