@@ -82,7 +82,7 @@ namespace SuiteTests
             // Text typed into a number field of the window (quantity, price), as into its edit box.
             public void Type(string field, string text)
             {
-                terminal.OnUi(() => Field(field).Controls.OfType<TextBox>().Single().Text = text);
+                terminal.OnUi(() => Terminal.type(Field(field), text));
             }
 
             public int Position { get { return Conn.HoldingList.getHolding("TQBR", code).curQuantity; } }

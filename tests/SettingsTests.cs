@@ -26,16 +26,6 @@ namespace SuiteTests
             get { return File.ReadAllText(Path.Combine(Program.UserFilesDir, "config.xml")); }
         }
 
-        // Text typed into a number field of a dialog; leaving the field (Tab) validates it. Under
-        // Mono the field's Value then stays as it was through the next typed edit.
-        static void type(Form f, string field, string text, bool leave = false)
-        {
-            var num = (NumericUpDown)f.Controls.Find(field, true)[0];
-            num.Controls.OfType<TextBox>().Single().Text = text;
-            if (leave)
-                typeof(NumericUpDown).GetMethod("ValidateEditText", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(num, null);
-        }
-
         [Fact]
         public void SettingsDialog_OkKeepsANewHotkeyBindingTheHistoryServerAndACorrectedNumber()
         {
@@ -57,8 +47,9 @@ namespace SuiteTests
                         typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                             .Invoke(keys, new object[] { new DataGridViewCellEventArgs(keys.Columns["keyComboDown"].Index, row) });
                         f.Controls.Find("textBoxHistoryServerAddress", true)[0].Text = "127.0.0.1:4999";
-                        type(f, "numOrderLifeTime", "5000", true);  // shown as 999, the maximum
-                        type(f, "numOrderLifeTime", "3");
+                        var lifeTime = (NumericUpDown)f.Controls.Find("numOrderLifeTime", true)[0];
+                        Terminal.type(lifeTime, "5000", true);  // shown as 999, the maximum
+                        Terminal.type(lifeTime, "3");
                         Terminal.click(f, "btnOK");
                     }));
             };
@@ -90,6 +81,7 @@ namespace SuiteTests
             string before = ConfigXml;
             var refusals = new List<bool>();  // each: the dialog stayed open and config.xml unchanged
             Form automatics = null;
+            NumericUpDown profit = null;
             terminal.Answer = f =>
             {
                 if (f is AutomaticsForm)
@@ -97,7 +89,8 @@ namespace SuiteTests
                     automatics = f;
                     ((CheckBox)f.Controls.Find("checkBoxTakeProfit", true)[0]).Checked = true;
                     ((RadioButton)f.Controls.Find("radioProfitPercent", true)[0]).Checked = true;
-                    type(f, "numProfitPercent", "0", true);
+                    profit = (NumericUpDown)f.Controls.Find("numProfitPercent", true)[0];
+                    Terminal.type(profit, "0", true);
                     f.BeginInvoke((Action)(() => Terminal.click(f, "btnOK")));
                 }
                 else if (f.Text == "Некорректные настройки автоматики")
@@ -107,7 +100,7 @@ namespace SuiteTests
                     {
                         refusals.Add(automatics.Visible && ConfigXml == before);
                         if (refusals.Count == 1)
-                            type(automatics, "numProfitPercent", "2");
+                            Terminal.type(profit, "2");
                         Terminal.click(automatics, refusals.Count == 1 ? "btnOK" : "btnCancel");
                     }));
                 }

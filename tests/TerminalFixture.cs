@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -135,6 +136,15 @@ namespace SuiteTests
                 ((Button)button).PerformClick();
             else
                 descendants(window).OfType<ToolStrip>().SelectMany(s => items(s.Items)).First(i => i.Name == name).PerformClick();
+        }
+
+        // Text typed into a number field's edit box; leaving the field (Tab) validates it. Under Mono
+        // the field's Value then stays as it was through the next typed edit.
+        internal static void type(NumericUpDown num, string text, bool leave = false)
+        {
+            num.Controls.OfType<TextBox>().Single().Text = text;
+            if (leave)
+                typeof(NumericUpDown).GetMethod("ValidateEditText", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(num, null);
         }
 
         static IEnumerable<Control> descendants(Control c)
