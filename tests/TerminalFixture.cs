@@ -35,6 +35,7 @@ namespace SuiteTests
         readonly HashSet<Form> driven = new HashSet<Form>();
         bool accept;
         Exception failure;
+        Thread ui;
 
         public Terminal()
         {
@@ -44,7 +45,7 @@ namespace SuiteTests
             Directory.CreateDirectory(Path.Combine(Profile, "servers", "updates", "af", typeof(Program).Assembly.GetName().Version.ToString()));
             Http = new HttpStandIn(Path.Combine(Profile, "servers"), new Uri(System.Configuration.ConfigurationManager.AppSettings["updateServerUrl"]).Port);
             Http.Start();
-            var ui = new Thread(run) { IsBackground = true, Name = "terminal UI" };
+            ui = new Thread(run) { IsBackground = true, Name = "terminal UI" };
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             try
@@ -203,8 +204,10 @@ namespace SuiteTests
 
         public void Dispose()
         {
+            // The terminal ends as its process would, before the test host unloads the domain around it.
             if (MainForm != null)
                 OnUi(() => MainForm.Close());
+            ui.Join(30000);
             try { Directory.Delete(Profile, true); }
             catch (IOException) { }
         }

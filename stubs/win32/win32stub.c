@@ -12,7 +12,10 @@
  * - waveOut*: a plain audio device. It appends each buffer written to waveout.pcm beside this
  *   library (beside the program), and marks it WHDR_DONE once its playing time has passed. The
  *   event NAudio passes is a Mono wait handle this library cannot set; NAudio's playback loop
- *   also wakes after its latency (300 ms) and refills the buffers it finds done.
+ *   also wakes after its latency (300 ms) and refills the buffers it finds done. A handle is a
+ *   number that is never given twice; a closed one is refused, as winmm refuses it, since NAudio's
+ *   old playback thread may still write after Init or Dispose closed the device. Close drops the
+ *   buffers still queued without touching them: NAudio ignores its result and has unpinned them.
  */
 #define _GNU_SOURCE
 #include <X11/Xlib.h>
@@ -227,7 +230,9 @@ typedef struct WaveHdr { char *lpData; uint32_t dwBufferLength, dwBytesRecorded;
 enum { MMSYSERR_NOERROR = 0, MMSYSERR_INVALHANDLE = 5, MMSYSERR_NOMEM = 7, MMSYSERR_INVALPARAM = 11,
        WAVERR_BADFORMAT = 32, WAVERR_STILLPLAYING = 33, WAVERR_UNPREPARED = 34 };
 
-typedef struct {
+typedef struct WaveOut {
+    struct WaveOut *next;
+    uintptr_t id;
     pthread_mutex_t lock;
     pthread_cond_t wake;
     pthread_t thread;
@@ -236,6 +241,20 @@ typedef struct {
     uint32_t bytesPerSec;
     int closing, fd;
 } WaveOut;
+
+static pthread_mutex_t devicesLock = PTHREAD_MUTEX_INITIALIZER;
+static WaveOut *devices;   /* the open ones */
+static uintptr_t lastId;
+
+/* The open device of a handle, with devicesLock held, so that it stays open until the caller unlocks; NULL unlocked. */
+static WaveOut *device(uintptr_t hwo)
+{
+    pthread_mutex_lock(&devicesLock);
+    for (WaveOut *w = devices; w; w = w->next)
+        if (w->id == hwo) return w;
+    pthread_mutex_unlock(&devicesLock);
+    return NULL;
+}
 
 static struct timespec after(struct timespec t, const WaveOut *w, const WAVEHDR *h)
 {
@@ -285,7 +304,7 @@ static void outputPath(char *path, size_t size)
         snprintf(path, size, "waveout.pcm");
 }
 
-uint32_t waveOutOpen(WaveOut **phwo, uintptr_t uDeviceID, const WAVEFORMATEX *fmt, uintptr_t dwCallback,
+uint32_t waveOutOpen(uintptr_t *phwo, uintptr_t uDeviceID, const WAVEFORMATEX *fmt, uintptr_t dwCallback,
                      uintptr_t dwInstance, uint32_t fdwOpen)
 {
     if (!fmt) return MMSYSERR_INVALPARAM;
@@ -310,33 +329,40 @@ uint32_t waveOutOpen(WaveOut **phwo, uintptr_t uDeviceID, const WAVEFORMATEX *fm
         free(w);
         return MMSYSERR_NOMEM;
     }
-    *phwo = w;
+    pthread_mutex_lock(&devicesLock);
+    *phwo = w->id = ++lastId;
+    w->next = devices;
+    devices = w;
+    pthread_mutex_unlock(&devicesLock);
     return MMSYSERR_NOERROR;
 }
 
-uint32_t waveOutPrepareHeader(WaveOut *w, WAVEHDR *h, uint32_t size)
+uint32_t waveOutPrepareHeader(uintptr_t hwo, WAVEHDR *h, uint32_t size)
 {
-    if (!w) return MMSYSERR_INVALHANDLE;
+    if (!device(hwo)) return MMSYSERR_INVALHANDLE;
+    pthread_mutex_unlock(&devicesLock);
     if (!h || size < sizeof *h) return MMSYSERR_INVALPARAM;
     h->dwFlags |= WHDR_PREPARED;
     return MMSYSERR_NOERROR;
 }
 
-uint32_t waveOutUnprepareHeader(WaveOut *w, WAVEHDR *h, uint32_t size)
+uint32_t waveOutUnprepareHeader(uintptr_t hwo, WAVEHDR *h, uint32_t size)
 {
-    if (!w) return MMSYSERR_INVALHANDLE;
+    if (!device(hwo)) return MMSYSERR_INVALHANDLE;
+    pthread_mutex_unlock(&devicesLock);
     if (!h || size < sizeof *h) return MMSYSERR_INVALPARAM;
     if (h->dwFlags & WHDR_INQUEUE) return WAVERR_STILLPLAYING;
     h->dwFlags &= ~WHDR_PREPARED;
     return MMSYSERR_NOERROR;
 }
 
-uint32_t waveOutWrite(WaveOut *w, WAVEHDR *h, uint32_t size)
+uint32_t waveOutWrite(uintptr_t hwo, WAVEHDR *h, uint32_t size)
 {
-    if (!w) return MMSYSERR_INVALHANDLE;
     if (!h || size < sizeof *h) return MMSYSERR_INVALPARAM;
     if (!(h->dwFlags & WHDR_PREPARED)) return WAVERR_UNPREPARED;
     if (h->dwFlags & WHDR_INQUEUE) return WAVERR_STILLPLAYING;
+    WaveOut *w = device(hwo);
+    if (!w) return MMSYSERR_INVALHANDLE;
     pthread_mutex_lock(&w->lock);
     if (w->fd >= 0 && h->dwBufferLength && write(w->fd, h->lpData, h->dwBufferLength) < 0) { /* a lost copy doesn't stop playing */ }
     h->dwFlags = (h->dwFlags & ~WHDR_DONE) | WHDR_INQUEUE;
@@ -351,32 +377,35 @@ uint32_t waveOutWrite(WaveOut *w, WAVEHDR *h, uint32_t size)
     w->tail = h;
     pthread_cond_signal(&w->wake);
     pthread_mutex_unlock(&w->lock);
+    pthread_mutex_unlock(&devicesLock);
     return MMSYSERR_NOERROR;
 }
 
-uint32_t waveOutReset(WaveOut *w)
+uint32_t waveOutReset(uintptr_t hwo)
 {
+    WaveOut *w = device(hwo);
     if (!w) return MMSYSERR_INVALHANDLE;
     pthread_mutex_lock(&w->lock);
     for (WAVEHDR *h = w->head; h; h = h->lpNext) markDone(h);
     w->head = w->tail = NULL;
     pthread_cond_signal(&w->wake);
     pthread_mutex_unlock(&w->lock);
+    pthread_mutex_unlock(&devicesLock);
     return MMSYSERR_NOERROR;
 }
 
-uint32_t waveOutClose(WaveOut *w)
+uint32_t waveOutClose(uintptr_t hwo)
 {
+    WaveOut *w = device(hwo);
     if (!w) return MMSYSERR_INVALHANDLE;
+    WaveOut **p = &devices;
+    while (*p != w) p = &(*p)->next;
+    *p = w->next;
     pthread_mutex_lock(&w->lock);
-    int busy = w->head != NULL;
-    if (!busy)
-    {
-        w->closing = 1;
-        pthread_cond_signal(&w->wake);
-    }
+    w->closing = 1;
+    pthread_cond_signal(&w->wake);
     pthread_mutex_unlock(&w->lock);
-    if (busy) return WAVERR_STILLPLAYING;
+    pthread_mutex_unlock(&devicesLock);
     pthread_join(w->thread, NULL);
     if (w->fd >= 0) close(w->fd);
     pthread_cond_destroy(&w->wake);
