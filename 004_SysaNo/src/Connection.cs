@@ -533,6 +533,7 @@ namespace SysaNo
                 loadHoldingInfo(nonzeroSec);
 
                 synchronized = true;
+                SoundEngine.PlayEventSound(T_SoundedEvent.SE_SynchronizedWithServer);
                 if (e.RequestSocket.slot.ServerDescription.Contains("ИЦБ"))
                     ICB = true;
 
