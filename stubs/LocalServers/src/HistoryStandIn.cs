@@ -10,7 +10,6 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
-using System.Threading;
 using JALNEREX.History;
 using Serializies;
 
@@ -39,11 +38,8 @@ namespace LocalServers
             new BinaryFormatter().Serialize(serialized, candles);
             byte[] payload = bool.Parse(request[5]) ? Compression.Compress(serialized.ToArray()) : serialized.ToArray();
 
-            stream.Write(BitConverter.GetBytes((long)payload.Length), 0, 8);
-            stream.Flush();
-            // The client takes the length from a read of its own and drops the rest of that read.
-            Thread.Sleep(200);
-            stream.Write(payload, 0, payload.Length);
+            byte[] reply = BitConverter.GetBytes((long)payload.Length).Concat(payload).ToArray();
+            stream.Write(reply, 0, reply.Length);
         }
 
         // The client sends no length and keeps the connection open: the request is complete when

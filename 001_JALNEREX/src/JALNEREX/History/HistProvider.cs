@@ -67,7 +67,14 @@ namespace JALNEREX.History
             byte[] buf = new byte[1024];
             List<byte[]> chunks = new List<byte[]>();
             long total = 0;
-            ns.Read(buf, 0, 1024);
+            int hdr = 0;
+            while (hdr < 8)
+            {
+                int n = ns.Read(buf, hdr, 8 - hdr);
+                if (n <= 0)
+                    break;
+                hdr += n;
+            }
             var length = BitConverter.ToInt64(buf, 0);
             while (total < length)
             {
