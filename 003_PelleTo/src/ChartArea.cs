@@ -303,7 +303,8 @@ namespace PelleTo
         {
             // A fresh ChartSeries is used only to get default style and a transparent colour. Only
             // the style it starts with decides which branch runs. The replacement renderable
-            // series gets no DataSeries attached.
+            // series keeps the current DataSeries so the points survive until it is shown again.
+            var prevData = ChartControl.RenderableSeries[index].DataSeries;
             var hiddenSeries=new ChartSeries(){Color=Colors.Transparent};
             switch (hiddenSeries.Style)
             {
@@ -378,6 +379,7 @@ namespace PelleTo
                     }
                     break;
             }
+            ChartControl.RenderableSeries[index].DataSeries = prevData;
         }
         /// <summary>
         /// Меняет опорную серию визуальной серии 
@@ -563,7 +565,7 @@ namespace PelleTo
             // The margin is the largest demanded by any leading series in the area, not only by
             // the series being updated, so one shifted indicator widens the margin for every
             // series.
-            foreach (var s in Series.Where(s => s.DataNode.leading))
+            foreach (var s in Series.Where(s => s.DataNode.leading && s.DataNode.Data.Count > 0))
             {
                 // Series marked leading are drawn futureOffset slots ahead, so the right margin
                 // must cover them plus two more. Example: 200 candles with futureOffset 10 give
