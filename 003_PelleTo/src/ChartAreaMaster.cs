@@ -195,7 +195,10 @@ namespace PelleTo
             }
             PriceChart.Clear();
             // The shared data store is cleared last, after every view series is emptied.
-            DataManager.Data.Clear();
+            lock (locker)
+            {
+                DataManager.Data.Clear();
+            }
         }
 
         public void LoadHistoricalData(List<TradingCoreLib.Candle> price, ChartCreateParams chartP)
