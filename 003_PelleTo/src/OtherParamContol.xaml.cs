@@ -365,10 +365,12 @@ namespace PelleTo
                     if (i.Name == "Band")
                     {
                         // Select index 0 first so the selection is not on the item being removed.
-                        // That selection change writes Line into CurrentSeries.Style, but the
-                        // stored style is restored at the end of this method.
+                        // That selection change writes Line into CurrentSeries.Style, so the
+                        // stored style is kept aside and put back after the removal.
+                        ViewSeriesStyle storedStyle = CurrentSeries.Style;
                         StyleComboBox.SelectedIndex = 0;
                         StyleComboBox.Items.Remove(i);
+                        CurrentSeries.Style = storedStyle;
                         break;
                     }
                 }
