@@ -103,9 +103,8 @@ namespace PelleTo
 		public void Fill(ChartArea area, int index)
 		{
 			Name = area.Name;
-			// The guard checks for at least one row but reads row 1, so an area with exactly one
-			// row throws here.
-			if (area.RowList.Count > 0)
+			// Row 1 is read only when the area has that row.
+			if (area.RowList.Count > 1)
 				Height = area.RowList[1].ActualHeight;
 
 			// Only editable annotations are saved, so drawings the user made are kept and
