@@ -16,6 +16,9 @@ namespace PelleTo.Series
         {
             Candle ret = new Candle(parentdata[index]);
 
+            if (index == 0)
+                ADYesterday = 0;
+
             if (index > 0)
                 if (parentdata[index].BeginTime.Date > parentdata[index - 1].EndTime.Date)
                 {
@@ -24,7 +27,9 @@ namespace PelleTo.Series
 
             // Within a day each candle replaces the day's contribution rather than adding to it:
             // base + volume × (close − open) / (high − low).
-            ADValue = ADYesterday + ret.Volume * (ret.Close - ret.Open) / (ret.High - ret.Low);
+            ADValue = ret.High == ret.Low
+                ? ADYesterday
+                : ADYesterday + ret.Volume * (ret.Close - ret.Open) / (ret.High - ret.Low);
 
             ret.ToClose(ADValue);
             return ret;
