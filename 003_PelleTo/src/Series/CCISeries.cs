@@ -43,7 +43,7 @@ namespace PelleTo.Series
             mean = (ret.High + ret.Close + ret.Low) / 3.0;
             // 0.015 is the usual CCI scale factor. A typical price of 101, an average of 100 and a
             // mean deviation of 1 give about 66.7.
-            value = (mean - tpavs) / (0.015 * meandev);
+            value = meandev == 0 ? 0.0 : (mean - tpavs) / (0.015 * meandev);
 
             ret.ToClose(value);
             return ret;
