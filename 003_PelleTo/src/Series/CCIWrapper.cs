@@ -36,6 +36,7 @@ namespace PelleTo.Series
             cci.Param.SetValue("Период", Period.ToString());
             cci.ReloadOption();
 
+            Series.Clear();
             Series.Add(cci);
         }
 
