@@ -6,7 +6,7 @@ namespace PelleTo.Series
 {
     /// <summary>
     /// Computes the force index as volume times the change in the moving average between
-    /// consecutive calls.
+    /// consecutive candles.
     /// </summary>
     class FRCSeries : ISeriesNode
     {
@@ -15,8 +15,7 @@ namespace PelleTo.Series
         int period;
 
         /// <summary>
-        /// Holds the average from the previous call, so the result is correct only when F is called
-        /// with consecutive indexes in ascending order.
+        /// Holds the average from the last call.
         /// </summary>
         double prevMA;
 
@@ -44,7 +43,7 @@ namespace PelleTo.Series
             {
                 // Example: with volume 1000 and an average that moves from 50.0 to 50.5, the
                 // result is 500.
-                fr = res.Volume * (GetOHLC(MA.F(parentdata, index)) - prevMA);
+                fr = res.Volume * (GetOHLC(MA.F(parentdata, index)) - MA.F(parentdata, index - 1).Close);
             }
 
             prevMA = MA.F(parentdata, index).Close;
