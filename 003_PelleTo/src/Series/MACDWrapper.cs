@@ -73,8 +73,13 @@ namespace PelleTo.Series
             MACDLine.Param.SetValue("Период медленной скользящей", SPeriod.ToString());
             MACDLine.OHLC = OHLC;
 
-            // Unlike ReloadOption, the existing signal average is kept, so a changed average type
-            // does not replace it.
+            // As in ReloadOption, a new signal average of the current type replaces the old one,
+            // in the same position of Series and with the line as its parent. The line drops the
+            // old one from its children.
+            MACDLine.Children.Remove(MACDSignal);
+            MACDSignal = MovingAvaregeFactory.Get(maType);
+            Series[1] = MACDSignal;
+            MACDSignal.SetParent(MACDLine);
             MACDSignal.Param.SetValue("Период", SignalPeriod.ToString());
             MACDSignal.OHLC = OHLC;
 
