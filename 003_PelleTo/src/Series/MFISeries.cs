@@ -39,17 +39,24 @@ namespace PelleTo.Series
 			
 			double x;
 			
-			for(int i = index > Period ? index - Period : 0;  i < index; i++)
+			int first = index > Period ? index - Period : 0;
+			if (first > 0)
+				typicalPrice = (parentdata[first - 1].High + parentdata[first - 1].Low + parentdata[first - 1].Close) * 0.33333333;
+			
+			for(int i = first;  i < index; i++)
 			{
 				
 				Candle candle = parentdata[i];
 				
-				// The first candle in the window is compared with 0, so it always counts as
-				// positive flow.
+				// The first candle in the window is compared with the candle before it; the very
+				// first candle of the series has none and adds no flow.
 				lastTypicalPrice = typicalPrice;
 				typicalPrice = candle.High + candle.Low + candle.Close;
 				typicalPrice = typicalPrice * 0.33333333;
 				double volume = candle.Volume;
+				
+				if (i == 0)
+					continue;
 				
 				if (typicalPrice > lastTypicalPrice)
 				{
