@@ -10,27 +10,31 @@ namespace PelleTo.Series
     class OBVSeries : ISeriesNode
     {
         private double prevOB;
+        private double baseOB;
         private int OBIndex;
         
         public override Candle F(List<Candle> parentdata, int index)
         {
-            var value = prevOB;
+            // The base total advances only when index moves forward, so recomputing the same
+            // index does not count its volume twice. A run from index 0 starts from zero.
+            if (index == 0)
+                baseOB = prevOB = 0;
+            else if (index > OBIndex) baseOB = prevOB;
+            var value = baseOB;
             if (index > 0)
             {
                 if (parentdata[index].Close > parentdata[index - 1].Close)
                 {
-                    value = prevOB + parentdata[index].Volume;
+                    value = baseOB + parentdata[index].Volume;
                 }
 
                 else if (parentdata[index].Close < parentdata[index - 1].Close)
                 {
-                    value = prevOB - parentdata[index].Volume;
+                    value = baseOB - parentdata[index].Volume;
                 }
             }
 
-            // The stored total advances only when index moves forward, so recomputing the same
-            // index does not count its volume twice.
-            if (index > OBIndex) prevOB = value;
+            if (index >= OBIndex) prevOB = value;
             OBIndex = index;
 
             var ret = new Candle(parentdata[index]);
