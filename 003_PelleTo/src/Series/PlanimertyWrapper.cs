@@ -17,8 +17,10 @@ namespace PelleTo.Series
 			EndPeriod=Param.GetParametr("Конечный период").GetInt();
 			Step=Param.GetParametr("Шаг периода").GetInt();
             // One average per period from StartPeriod up to, but not including, EndPeriod.
-            // Defaults 10, 30, step 5 give periods 10, 15, 20, 25. A Step of zero or less never
-            // ends this loop.
+            // Defaults 10, 30, step 5 give periods 10, 15, 20, 25. A Step of zero or less adds
+            // no averages.
+            if (Step <= 0)
+                return;
             for (int i = StartPeriod; i < EndPeriod; i += Step)
             {
                 ISeriesNode sma = MovingAvaregeFactory.Get(maType);
