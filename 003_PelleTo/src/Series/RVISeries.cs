@@ -11,7 +11,8 @@ namespace PelleTo.Series
         public override Candle F(List<Candle> parentdata, int index)
         {
             var ret = new Candle(parentdata[index]);
-            ret.ToClose((parentdata[index].Close - parentdata[index].Open) / (parentdata[index].High - parentdata[index].Low));
+            var range = parentdata[index].High - parentdata[index].Low;
+            ret.ToClose(range == 0 ? 0 : (parentdata[index].Close - parentdata[index].Open) / range);
             return ret;
         }
 
@@ -48,7 +49,9 @@ namespace PelleTo.Series
             if (index > 3)
                 for (var i = index; i > index-4; i--)
                 {
-                    value += (parentdata[i].Close - parentdata[i].Open) / (parentdata[i].High - parentdata[i].Low);
+                    var range = parentdata[i].High - parentdata[i].Low;
+                    if (range != 0)
+                        value += (parentdata[i].Close - parentdata[i].Open) / range;
                 }
             
             value /= 4;
