@@ -29,11 +29,11 @@ namespace PelleTo.Series
         {
             Candle res = new Candle(parentdata[index]);
 
-            // The window starts at index-SPeriod and is clamped to 0. It ends before index, so the
-            // current candle is left out once index >= SPeriod.
-            int s = index - SPeriod >= 0 ? index - SPeriod : 0;
-            // Near the start of the series the window is s..SPeriod-1, which can reach past index.
-            int max = Math.Min(s + SPeriod, parentdata.Count);
+            // The window starts at index-SPeriod+1 and is clamped to 0. It ends at index, so the
+            // current candle is included.
+            int s = index - SPeriod + 1 >= 0 ? index - SPeriod + 1 : 0;
+            // The window never reaches past index.
+            int max = Math.Min(index + 1, parentdata.Count);
 
             double low = parentdata[s].Low;
             double high = parentdata[s].High;
