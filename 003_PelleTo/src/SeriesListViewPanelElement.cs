@@ -379,6 +379,15 @@ namespace PelleTo
                 }
                 else if (SeriesList.Count > 0)
                 {
+                    ParentSeriesSelectorListItem mainLi = new ParentSeriesSelectorListItem();
+                    mainLi.Name = MainSeries.Name;
+                    mainLi.Parent = MainSeries.DataNode;
+                    if (MainSeries.DataNode is PriceSeries)
+                    {
+                        mainLi.IsSelected = true;
+                    }
+                    tVi.Items.Add(mainLi);
+
                     System.Windows.Controls.TreeViewItem locTVI = new System.Windows.Controls.TreeViewItem();
                     locTVI.Header = MainSeries.Name;
 
