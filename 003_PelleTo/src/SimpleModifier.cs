@@ -92,7 +92,7 @@ namespace PelleTo
                     // the loop goes on with the remaining series.
                     try
                     {
-                        seriesElement = series.HitTest(mouseEventArgs.MousePoint, false);
+                        seriesElement = series.HitTest(point, false);
 
                         // Если это свечка
                         if (seriesElement.DataSeriesType == DataSeriesType.Ohlc)
@@ -168,9 +168,10 @@ namespace PelleTo
             // Отображаем или скрываем annotation в зависимости от того, что над графиком, а что нет
             if (canShow)
             {
-                // Only the flag changes here. The box's Visibility is not touched in this method.
+                // The box is made visible when the flag is set.
                 if (!isTextAnnotationVisible)
                 {
+                    textAnnotation.Visibility = Visibility.Visible;
                     isTextAnnotationVisible = true;
                 }
             }
