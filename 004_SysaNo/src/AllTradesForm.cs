@@ -329,7 +329,13 @@ namespace SysaNo
 
         private void AllTradesForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-
+            if (connection != null)
+                connection.evhAccountAssigned -= accountAssignedHandler;
+            if (updateTimer != null)
+            {
+                updateTimer.Stop();
+                updateTimer.Dispose();
+            }
         }
 
         private void AllTradesForm_FormClosing(object sender, FormClosingEventArgs e)
@@ -384,7 +390,9 @@ namespace SysaNo
                 foreach (ColumnHeader h in listView.Columns)
                 {
                     // Widths are looked up by header text, so renaming a column changes its key.
-                    h.Width = colsWidth[h.Text];
+                    int width;
+                    if (colsWidth.TryGetValue(h.Text, out width))
+                        h.Width = width;
                 }
             }
         }
