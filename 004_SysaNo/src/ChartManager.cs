@@ -89,7 +89,10 @@ namespace SysaNo
         void MarketDataManager_TickAdded(AllTradesRecord record, string secBoard, string secCode)
         {
             List<PelleTo.PelleToWindow> l;
-            if (windows.TryGetValue(secBoard + ":" + secCode, out l))
+            lock (windows)
+                if (windows.TryGetValue(secBoard + ":" + secCode, out l))
+                    l = l.ToList();
+            if (l != null)
             {
                 l.AsParallel().ForAll(
                 window =>
@@ -106,10 +109,16 @@ namespace SysaNo
                         // not older than the last tick taken. The entry starts at
                         // DateTime.MinValue, so the first tick always passes, and it is removed on
                         // close.
-                        if (lastTickTime.ContainsKey(window) && lastTickTime[window] <= record.TradeTime)
+                        DateTime last;
+                        bool take;
+                        lock (lastTickTime)
+                            take = lastTickTime.TryGetValue(window, out last) && last <= record.TradeTime;
+                        if (take)
                         {
                             window.AddTick(record.TradeTime, record.Price, record.Quantity, 0);
-                            lastTickTime[window] = record.TradeTime;
+                            lock (lastTickTime)
+                                if (lastTickTime.ContainsKey(window))
+                                    lastTickTime[window] = record.TradeTime;
                         }
                     };
                 });
@@ -152,13 +161,17 @@ namespace SysaNo
                 );
             
             window.hasSerializedData = hasSerializedData;
-            if (!windows.ContainsKey(secBoard + ":" + secCode))
+            lock (windows)
             {
-                windows.Add(secBoard + ":" + secCode, new List<PelleTo.PelleToWindow>());
+                if (!windows.ContainsKey(secBoard + ":" + secCode))
+                {
+                    windows.Add(secBoard + ":" + secCode, new List<PelleTo.PelleToWindow>());
+                }
+                windows[secBoard + ":" + secCode].Add(window);
             }
-            windows[secBoard + ":" + secCode].Add(window);
             // Every open window needs an entry here, or the tick handler ignores it.
-            lastTickTime.Add(window, new DateTime());
+            lock (lastTickTime)
+                lastTickTime.Add(window, new DateTime());
             window.NeedHistoryData += window_NeedHistoryData;
             window.OnSecuritySubscribe += window_OnSecuritySubscribe;
             window.Closed += window_Closed;
@@ -239,6 +252,11 @@ namespace SysaNo
                     {
                         paramString = "OperationCanceledException";
                     }
+                    else
+                    {
+                        // A failed load still releases ticks waiting on this window.
+                        window.initialized = true;
+                    }
                     new ApplicationExceptionMessage("PelleTo", "ChartManager exception while loading candles to window.\n "
                         + ex.ToString() + "\nParamString: " + paramString).Send();
                 }
@@ -267,15 +285,19 @@ namespace SysaNo
             window.OnSecuritySubscribe -= window_OnSecuritySubscribe;
             // Only the first list holding the window is changed. A key whose list becomes empty
             // stays and is saved as an empty entry.
-            foreach (var c in windows.Values)
+            lock (windows)
             {
-                if (c.Contains(window))
+                foreach (var c in windows.Values)
                 {
-                    c.Remove(window);
-                    break;
+                    if (c.Contains(window))
+                    {
+                        c.Remove(window);
+                        break;
+                    }
                 }
             }
-            lastTickTime.Remove(window);
+            lock (lastTickTime)
+                lastTickTime.Remove(window);
         }
 
         public void SaveCharts()
