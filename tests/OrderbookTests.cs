@@ -124,6 +124,12 @@ namespace SuiteTests
                 }
                 types[book] = s.Trim();
                 Assert.Equal(new[] { 99.9, 100.1 }, new[] { Math.Round(book.bestBidValue, 2), Math.Round(book.bestAskValue, 2) });
+
+                // An own order inside the spread gets a row at the first ask; the next order
+                // update removes that row and adds it again, and the best bid stays.
+                book.addOrUpdateOrderRow(new OrderRecord { OrderNo = 2, Status = "O", BuySell = "S", SecBoard = "B", SecCode = "C", Price = 100.0, Quantity = 1, Balance = 1, ExtRef = "" }, true, false, out recalc);
+                book.addOrUpdateOrderRow(new OrderRecord { OrderNo = 3, Status = "O", BuySell = "B", SecBoard = "B", SecCode = "C", Price = 99.6, Quantity = 1, Balance = 1, ExtRef = "" }, true, false, out recalc);
+                Assert.Equal(99.9, Math.Round(book.bestBidValue, 2));
             }
             // The classic book shows quoted prices plus the own order's; the continuous one every
             // price step, gaps taking the type of their side and Spread between the best quotes.

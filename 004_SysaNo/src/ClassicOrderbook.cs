@@ -277,8 +277,10 @@ namespace SysaNo
 				var row = data[i];
 				if (row.Volume == 0) {
 					data.RemoveAt(i);
-					if (i <= firstAsk) {
+					if (i < firstAsk) {
 						firstAsk --;
+					} else if (i == firstAsk && firstAsk >= data.Count) {
+						firstAsk = -1;
 					}
 				} else {
 					row.OrdersCount = 0;
