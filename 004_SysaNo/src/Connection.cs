@@ -770,6 +770,9 @@ namespace SysaNo
 
             // Trade numbers already in memory are skipped. This avoids duplicates when the request
             // window overlaps the cached history by 10 s.
+            // The check runs under tradesDataLock, so it cannot interleave with the cache loader.
+            lock (MarketDataManager.tradesDataLock)
+            {
             if (!marketDataManager.CurrentData.getList(row["SECBOARD"].ToString(), row["SECCODE"].ToString(), true).TradeNumbers.Contains((long)row["TRADENO"]))
             {
                 var atrec = AllTradesRecord.fromDataRow(row);
@@ -783,6 +786,7 @@ namespace SysaNo
                 }
                 if (synchronized)
                     automatics.onAddAllTradesRecord(secBoard, secCode, atrec);
+            }
             }
         }
 
@@ -1237,8 +1241,8 @@ namespace SysaNo
 
         public void FlipPosition(string secBoard, string secCode, double price)
         {
-            // Same single-run guard as CloseAllPositions. Unlike there, a rejected Wait(0) here
-            // still sets PositionsChanged and releases the semaphore in the final else branch.
+            // Same single-run guard as CloseAllPositions. A rejected Wait(0) here only logs and
+            // leaves PositionsChanged and the semaphore to the running flip.
             if (!this.closingOrders.AreAllOrdersExecuted()) return;
             if (this.flipPositionsExecutedSemaphore.Wait(0))
             {
@@ -1307,8 +1311,7 @@ namespace SysaNo
             }
             else
             {
-                this.PositionsChanged.Set();
-                safeReleaseSemaphore(flipPositionsExecutedSemaphore);
+                logger.Debug("FlipPosition skipped: a previous flip is still running");
             }
         }
 
