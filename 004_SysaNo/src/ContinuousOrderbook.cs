@@ -194,6 +194,9 @@ namespace SysaNo
                 // case.
                 extendForBackbuffer();
 
+                if (data == null)
+                    return;
+
                 // нулевые заявки
                 for (int i = 0, n = data.Count(); i < n; i++)
                     data[i].Volume = 0;
