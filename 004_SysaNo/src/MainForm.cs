@@ -481,6 +481,10 @@ namespace SysaNo
 
         private void rqs_evhNewSession(object sender, TableEventArgs e)
         {
+            if (InvokeRequired) {
+                BeginInvoke(new TableEventHandler(rqs_evhNewSession), new object[] { sender, e });
+                return;
+            }
             // A new session from the server triggers a full reconnect with the stored credentials.
             startNewConnection(server, port, login, password, pubkey_fn);
         }
@@ -690,13 +694,21 @@ namespace SysaNo
                         if (dc.ColumnName != "USDRATE")
                             dt.Rows[0][dc.ColumnName] = dt_risk.Rows[0][dc.ColumnName];
 
-                    dataGridPositions.DataSource = new DataView(dt);
+                    DataView dv = new DataView(dt);
+                    if (dt.Columns.Contains("ACCCODE")) {
+                        dv.RowFilter = "ACCCODE=''" + " OR ACCCODE=0";
+                    }
+                    dataGridPositions.DataSource = dv;
                     Utils.setupGridHeaders(dataGridPositions, positionsVisibleCols, positionsCaptions);
                 } else {
                     Table tbl_pos = connection.Slot.LookupTable("POSITIONS");
                     DataTable dt_pos = tbl_pos.GetData().Copy();
 
-                    dataGridPositions.DataSource = new DataView(dt_pos);
+                    DataView dv_pos = new DataView(dt_pos);
+                    if (dt_pos.Columns.Contains("ACCCODE")) {
+                        dv_pos.RowFilter = "ACCCODE=''" + " OR ACCCODE=0";
+                    }
+                    dataGridPositions.DataSource = dv_pos;
                     Utils.setupGridHeaders(dataGridPositions, positionsVisibleCols, positionsCaptions);
                 }
 
