@@ -64,14 +64,17 @@ namespace SuiteTests
             // The price's row scrolled to the top, then a mouse press in the middle of its cell.
             public void Click(double price, OrderbookColumnType column, MouseButtons button)
             {
-                terminal.OnUi(() =>
-                {
-                    int h = (int)typeof(OrderbookControl).GetField("itemHeight", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Book);
-                    ((VScrollBarDOM)Form.Controls.Find("scrollBar", true)[0]).Value = rowOf(price) * h;
-                    OrderbookColumn col = Book.layout[column];
-                    typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] {
-                        new MouseEventArgs(button, 1, (col.x0 + col.x1) / 2, h + h / 2, 0) });
-                });
+                terminal.OnUi(() => Press(price, column, button));
+            }
+
+            // The same on the UI thread, so that several presses follow each other at once.
+            public void Press(double price, OrderbookColumnType column, MouseButtons button)
+            {
+                int h = (int)typeof(OrderbookControl).GetField("itemHeight", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Book);
+                ((VScrollBarDOM)Form.Controls.Find("scrollBar", true)[0]).Value = rowOf(price) * h;
+                OrderbookColumn col = Book.layout[column];
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] {
+                    new MouseEventArgs(button, 1, (col.x0 + col.x1) / 2, h + h / 2, 0) });
             }
 
             public NumericUpDown Field(string name)
@@ -153,11 +156,19 @@ namespace SuiteTests
                 Terminal.Until(() => w.Row(299.50).StopOrdersCount == 1);
                 OrderRecord stop = w.Orders(true).Single();
                 Assert.Equal(new object[] { "S", 299.50, "O" }, new object[] { stop.BuySell, stop.AlertPrice, stop.Status });
+                w.Click(299.80, OrderbookColumnType.Orders, MouseButtons.Left);
+                Terminal.Until(() => w.Row(299.80).OrdersCount == 1);
 
-                w.Click(299.85, OrderbookColumnType.Orders, MouseButtons.Right);
+                // The second cancel comes while the first is still being sent.
+                terminal.OnUi(() =>
+                {
+                    w.Press(299.85, OrderbookColumnType.Orders, MouseButtons.Right);
+                    w.Press(299.80, OrderbookColumnType.Orders, MouseButtons.Right);
+                });
                 w.Click(299.50, OrderbookColumnType.StopOrders, MouseButtons.Right);
-                Terminal.Until(() => w.Row(299.85).OrdersCount == 0 && w.Row(299.50).StopOrdersCount == 0);
+                Terminal.Until(() => w.Row(299.85).OrdersCount == 0 && w.Row(299.80).OrdersCount == 0 && w.Row(299.50).StopOrdersCount == 0);
                 Assert.Equal("W", w.Orders(false).Single(o => o.Price == 299.85).Status);
+                Assert.Equal("W", w.Orders(false).Single(o => o.Price == 299.80).Status);
                 Assert.Equal("W", w.Orders(true).Single().Status);
             }
         }

@@ -57,7 +57,7 @@ namespace SysaNo
         public void Add(IEnumerable<long> orders)
         {
             // Wait(0) lets only one batch be in flight at a time. A call made while a batch is
-            // pending returns at once, and its orders are neither queued nor reported.
+            // pending only queues its orders; they are sent once that batch finishes.
             if (executeSemaphore.Wait(0))
             {
                 // The completion event is reset before work starts, so waiters block until the
@@ -115,6 +115,18 @@ namespace SysaNo
 
                 return;
 
+            }
+            else
+            {
+                lock (queueLock)
+                {
+                    foreach (long orderno in orders)
+                    {
+                        if (queue.IndexOf(orderno) < 0)
+                            queue.Add(orderno);
+                    }
+                }
+                runPending();
             }
         }
 
@@ -221,7 +233,26 @@ namespace SysaNo
                 // Releasing the semaphore at the end of the async work is what allows the next Add
                 // call to proceed.
                 safeReleaseSemaphore(executeSemaphore);
+                runPending();
             }, "drop_all_orders");
+        }
+
+        /// <summary>
+        /// Starts a new batch for orders queued while the previous batch was in flight.
+        /// </summary>
+        private void runPending()
+        {
+            bool pending;
+            lock (queueLock)
+                pending = queue.Count > 0;
+            if (pending && executeSemaphore.Wait(0))
+            {
+                if (isStop)
+                    connection.StopOrdersDeleted.Reset();
+                else
+                    connection.OrdersDeleted.Reset();
+                this.ThreadProc();
+            }
         }
 
         /// <summary>
