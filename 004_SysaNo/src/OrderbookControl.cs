@@ -614,7 +614,7 @@ namespace SysaNo
                         case OrderbookColumnType.Price:
                             spotRow.X += lastTradesOffs;
                             spotRow.Width -= lastTradesOffs;
-                            gfx.DrawString(row.Price.ToString(priceFormat, Config.instance.appearance.NumberFormatInfo), 
+                            gfx.DrawString(row.Price.ToString(priceFormat, Config.instance == null ? null : Config.instance.appearance.NumberFormatInfo), 
                                 font, brushText, spotRow, fmtOrderbookRowItem);
                             break;
                         case OrderbookColumnType.Vol:                            
@@ -1011,7 +1011,7 @@ namespace SysaNo
             if(scrollBar.Value < rangeMin)
                 scrollBar.Value = Math.Max(0, rangeMin);
             else if(scrollBar.Value > rangeMax)
-                scrollBar.Value = Math.Min(scrollBar.Maximum, rangeMax);
+                scrollBar.Value = Math.Max(0, Math.Min(scrollBar.Maximum, rangeMax));
         }
 
         /** Вернуть true, если колонка должна быть видимой */
@@ -1260,7 +1260,7 @@ namespace SysaNo
             else if(e.Button == MouseButtons.Right)
             {
                 // Обработка нажатия кнопки снятия выставленной в данной строке заявки:
-                int idx = (e.Y + yOffs) / itemHeight - 1;
+                int idx = rowIndexFromYPos(e.Y);
                 // A right click only cancels orders. It covers the Orders and StopOrders columns;
                 // the price column is ignored.
                 if(idx >= 0 && idx < source.numRows)
