@@ -81,6 +81,7 @@ namespace SysaNo
                 List<OrderbookRow> temp = backbuffer;
                 backbuffer = frontbuffer;
                 frontbuffer = temp;
+                frameEnded = true;
             }
             finally
             {
@@ -101,7 +102,7 @@ namespace SysaNo
             {
                 // Before the first frame ends the front buffer is empty, so readers fall back to
                 // the partly filled back buffer.
-                List<OrderbookRow> buf = frontbuffer.Count > 0 ? frontbuffer : backbuffer;
+                List<OrderbookRow> buf = frameEnded ? frontbuffer : backbuffer;
                 if (bid)
                 {
                     for (int i = buf.Count - 1; i >= 0; i--)
@@ -141,7 +142,7 @@ namespace SysaNo
             double result = 0;
             try
             {
-                List<OrderbookRow> buf = frontbuffer.Count > 0 ? frontbuffer : backbuffer;
+                List<OrderbookRow> buf = frameEnded ? frontbuffer : backbuffer;
                 if (buf.Count > 0)
                 {
 					int index = bid ? 0 : buf.Count-1;
@@ -169,7 +170,7 @@ namespace SysaNo
 			int numRows = 0;
             try
             {
-                List<OrderbookRow> buf = frontbuffer.Count > 0 ? frontbuffer : backbuffer;
+                List<OrderbookRow> buf = frameEnded ? frontbuffer : backbuffer;
 				numRows = buf.Count;
                 for (int i = 0; i < numRows; i++)
                 {
@@ -188,5 +189,6 @@ namespace SysaNo
         private ReaderWriterLockSlim rwlocker = new ReaderWriterLockSlim();
         private List<OrderbookRow> frontbuffer = new List<OrderbookRow>();
         private List<OrderbookRow> backbuffer = new List<OrderbookRow>();
+        private bool frameEnded = false;
     }
 }
