@@ -160,7 +160,8 @@ namespace SysaNo
 		{
 			// Resetting the combo refreshes the list by board first. The list built below then
 			// replaces it.
-			comboBoard.SelectedIndex = 0;
+			if (textBoxSec.Text.Length != 0)
+				comboBoard.SelectedIndex = 0;
 
 			string s = textBoxSec.Text.ToUpper();
 
@@ -169,7 +170,8 @@ namespace SysaNo
 			{
 				SecurityInfo si = kvp.Value;
 
-				if (si.shortName.ToUpper().Contains(s) || si.secCode.ToUpper().Contains(s))
+				if ((si.shortName.ToUpper().Contains(s) || si.secCode.ToUpper().Contains(s))
+					&& selectedSecurities.Find(ssi => (ssi.SecBoard == si.secBoard) && (ssi.SecCode == si.secCode)) == null)
 					filteredSource.Add(new ListViewItem(new string[] { si.secBoard.Trim(), si.secCode.Trim(), si.shortName.Trim(), si.secName.Trim() }) { Tag = si });
 			}
 
