@@ -57,10 +57,15 @@ namespace SysaNo
             {
 
                 font = (Font)this.font.Clone(),
+                tickChartSizeForVol = this.tickChartSizeForVol,
+                showAutomaticsStateOnChart = this.showAutomaticsStateOnChart,
+                showHoldingInfoOnChart = this.showHoldingInfoOnChart,
+                showOwnOrdersOnChart = this.showOwnOrdersOnChart,
+                showOrderbookVolumeOnChart = this.showOrderbookVolumeOnChart,
             };
             // Only public properties of type Color are copied here; the public fields and the
             // separateThousandGroups flag are not, so the flag is copied by hand below and the
-            // bool fields keep their defaults in the clone.
+            // bool fields are copied in the initializer above.
             foreach ( var prop in this.GetType().GetProperties() )
             {
                 if ( prop.PropertyType == typeof(Color) )
