@@ -24,7 +24,7 @@ namespace SysaNo.Sound
 
         /// <summary>
         /// Polls every 1 ms while the queue is empty. Only this thread dequeues, and PlayEventSound
-        /// enqueues from other threads without a lock.
+        /// enqueues from other threads; both hold a lock on the queue.
         /// </summary>
         private static readonly Thread workerThread = new Thread(
             () =>
@@ -33,7 +33,8 @@ namespace SysaNo.Sound
                 {
                     if (playQueue.Count > 0)
                     {
-                        T_SoundedEvent occurredEvent = playQueue.Dequeue();
+                        T_SoundedEvent occurredEvent;
+                        lock (playQueue) occurredEvent = playQueue.Dequeue();
 
                         // WaitOne(0) skips the sound instead of waiting when ChangeEventSound
                         // holds that event's semaphore, so a dropped sound is possible.
@@ -221,7 +222,7 @@ namespace SysaNo.Sound
         public static void PlayEventSound(T_SoundedEvent occurredEvent)
         {
             logger.Debug("Sound enqueued, SoundedEvent:" + occurredEvent.ToString());
-            playQueue.Enqueue(occurredEvent);
+            lock (playQueue) playQueue.Enqueue(occurredEvent);
         }
 
         public static void StopEventSound(T_SoundedEvent occurredEvent)
@@ -237,10 +238,15 @@ namespace SysaNo.Sound
                 // the player is replaced.
                 playerSemaphores[currentEvent].WaitOne();
 
-                currentSchema.CommandSounds[currentEvent] = newSound;
-                musicPlayers[currentEvent] = MusicPlayer.Create(newSound);
-                
-                playerSemaphores[currentEvent].Release();
+                try
+                {
+                    currentSchema.CommandSounds[currentEvent] = newSound;
+                    musicPlayers[currentEvent] = MusicPlayer.Create(newSound);
+                }
+                finally
+                {
+                    playerSemaphores[currentEvent].Release();
+                }
 
                 return musicPlayers[currentEvent];
             }
