@@ -74,6 +74,7 @@ namespace SysaNo
             {
                 ws = new TradesWindowSettings();
                 ws.updateFrom(this);
+                Config.instance.tradesWindowSettings = ws;
             }
             else
             {
