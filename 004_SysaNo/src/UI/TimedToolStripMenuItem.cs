@@ -29,8 +29,9 @@ namespace SysaNo.UI
             if (endTime.HasValue)
             {
                 // Moscow time is taken as UTC+4. Example: end 18:00, UTC 12:00 gives local 16:00,
-                // so the delay is 2h. Today's date comes from local time, not Moscow time.
-                TimeSpan toDisable = (DateTime.Now.Date).Add(endTime.Value) - DateTime.UtcNow.AddHours(4);
+                // so the delay is 2h. Today's date comes from Moscow time.
+                DateTime moscowNow = DateTime.UtcNow.AddHours(4);
+                TimeSpan toDisable = (moscowNow.Date).Add(endTime.Value) - moscowNow;
 
                 // A deadline that has already passed today disables the item right away and no
                 // timer is created.
@@ -45,12 +46,16 @@ namespace SysaNo.UI
                     // of milliseconds.
                     System.Timers.Timer t = new System.Timers.Timer() { Interval = (int)toDisable.TotalMilliseconds };
 
-                    // Timers.Timer raises Elapsed on a pool thread, so Enabled is set off the UI
-                    // thread.
+                    // Timers.Timer raises Elapsed on a pool thread, so Enabled is posted to the
+                    // context the item was created on.
+                    System.Threading.SynchronizationContext ctx = System.Threading.SynchronizationContext.Current;
                     t.Elapsed += (s, e) =>
                     {
                         t.Stop();
-                        Enabled = false;
+                        if (ctx != null)
+                            ctx.Post(_ => Enabled = false, null);
+                        else
+                            Enabled = false;
                     };
                     t.Start();
                 }
