@@ -336,7 +336,7 @@ namespace SysaNo
 				var wnd = (winRef == null) ? null : (Form)winRef.Target;	// погибшие объекты будут иметь value = null
 
 				// A collected, disposed or handle-less window falls back to the main form.
-				if (wnd == null || wnd.Handle == IntPtr.Zero || wnd.IsDisposed)
+				if (wnd == null || wnd.IsDisposed || wnd.Handle == IntPtr.Zero)
 				{
 					wnd = Program.mainForm;
 				}
