@@ -282,8 +282,8 @@ namespace SysaNo
             int totalPix = ClientSize.Height - 2 * buttonSizePix, totalLog = Maximum - Minimum;
             int realLargeChange = Math.Min(LargeChange, totalLog);
             thumbSizePix = Math.Min(Math.Max(6, (totalPix * realLargeChange) / totalLog), totalPix); // не меньше 6 пикс
-            // Offsets are counted from Value alone, not Value minus Minimum.
-            thumbOffsPix = buttonSizePix + (totalPix * Value) / totalLog;
+            // Offsets are counted from Value minus Minimum.
+            thumbOffsPix = buttonSizePix + (totalPix * (Value - Minimum)) / totalLog;
         }
 
         void onResize(object sender, EventArgs e)
