@@ -58,7 +58,7 @@ namespace SysaNo
         /// <summary>
         /// Walks trades from the oldest one still counted and subtracts each trade older than the
         /// time window, then advances firstAllTradesIdx. Pass locking as false only when the caller
-        /// already holds the write lock, as onTradeAdded does.
+        /// already holds the write lock.
         /// </summary>
         public bool removeTimedOutTrades(bool locking)
         {
@@ -264,13 +264,14 @@ namespace SysaNo
         /// <summary>
         /// Adds a new trade, growing the range if needed, and tracks the oldest trade time. When a
         /// synchronized trade lies beyond the window from the oldest one, expired trades are
-        /// removed under the lock already held.
+        /// removed after the lock is released.
         /// </summary>
         void onTradeAdded(AllTradesRecord rec, bool synchronized)
         {
             if (priceStep <= 0)
                 return;
             int pi = normalizePrice(rec.Price);
+            bool removeNeeded = false;
             rwlocker.EnterWriteLock();
             try
             {
@@ -282,12 +283,14 @@ namespace SysaNo
                 if (rec.TradeTime < firstAllTradesTime)
                     firstAllTradesTime = rec.TradeTime;
                 else if (synchronized && rec.TradeTime > firstAllTradesTime.Add(Config.instance.globalOrderbookSettings.marketProfileTimeRange))
-                    removeTimedOutTrades(false);
+                    removeNeeded = true;
             }
             finally
             {
                 rwlocker.ExitWriteLock();
             }
+            if (removeNeeded)
+                removeTimedOutTrades(true);
             // Raised after the lock is released.
             if (onVolumeUpdated != null)
                 onVolumeUpdated();
