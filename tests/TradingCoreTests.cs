@@ -21,6 +21,13 @@ namespace SuiteTests
             Assert.Equal(new DateTime(2024, 2, 1, 12, 0, 5), candle.BeginTime);
             Assert.Equal(new DateTime(2024, 2, 1, 12, 0, 10), candle.EndTime);
             Assert.Equal(new[] { 100.0, 103, 99, 99, 7, 12 }, new[] { candle.Open, candle.High, candle.Low, candle.Close, candle.Volume, candle.OpenInterest });
+
+            // A five-minute candle opened at minute 3 starts at its frame's start and ends where
+            // the next frame starts.
+            var m5 = new Candle(TimeFrameType.m5);
+            m5.AddTick(new DateTime(2024, 2, 1, 12, 3, 20), 100, 1, 0);
+            Assert.Equal(new DateTime(2024, 2, 1, 12, 0, 0), m5.BeginTime);
+            Assert.False(m5.Contains(m5.EndTime));
         }
 
         [Fact]

@@ -50,10 +50,9 @@ namespace TradingCoreLib
         /// </summary>
         public DateTime GetTime(DateTime time)
         {
-            // Drops the milliseconds and the seconds past a multiple of the enum value. For s5,
-            // 12:00:07.300 gives 12:00:05. For any frame of 60 or more, Second % n equals Second,
-            // so the result is the start of the minute.
-            return time.AddSeconds(-(time.Second % (int)TimeFrameType)).AddMilliseconds(-time.Millisecond);
+            // Drops the part of the time past a multiple of the frame length. For s5,
+            // 12:00:07.300 gives 12:00:05. Longer frames align to their own interval start.
+            return time.AddTicks(-(time.Ticks % TimeFrame.Ticks));
         }
         /// <summary>
         /// Set a new value to current candle 
@@ -107,9 +106,9 @@ namespace TradingCoreLib
         /// </summary>
         public bool Contains(DateTime time)
         {
-            // Both ends are inclusive, so a time equal to EndTime falls inside this candle and
-            // also at the BeginTime of the next one.
-            return (time >= BeginTime) && (time <= EndTime);
+            // BeginTime is inclusive and EndTime exclusive, so a time equal to EndTime falls
+            // at the BeginTime of the next candle only.
+            return (time >= BeginTime) && (time < EndTime);
         }
         public Candle(TimeFrameType timeFrame)
         {
