@@ -150,7 +150,7 @@ namespace UpdateLib
 
             // Use a try/catch/finally block as both the WebRequest and Stream
             // classes throw exceptions upon error
-            DownloadArchivePhaseStarted(archiveLength);
+            if (DownloadArchivePhaseStarted != null) DownloadArchivePhaseStarted(archiveLength);
             try
             {
                 // Create a request for the specified remote file name
@@ -185,15 +185,16 @@ namespace UpdateLib
 
                             // Increment total bytes processed
                             totalDownloadedBytes += bytesRead;
-                            DownloadArchiveChunk(bytesRead);
+                            if (DownloadArchiveChunk != null) DownloadArchiveChunk(bytesRead);
                         } while (bytesRead > 0);
                     }
-                    DownloadArchivePhaseEnded();
+                    if (DownloadArchivePhaseEnded != null) DownloadArchivePhaseEnded();
                 }
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
             finally
             {
@@ -248,7 +249,7 @@ namespace UpdateLib
         public static void UnpackZip(String localFileName)
         {
             // specifying the progress event handler is optional
-            UnzipArchiveStarted();
+            if (UnzipArchiveStarted != null) UnzipArchiveStarted();
             using (ZipFile zip1 = ZipFile.Read(localFileName, new ReadOptions()
                 {
                     ReadProgress = unzipProgress_Handler
@@ -256,14 +257,14 @@ namespace UpdateLib
             {
                 zip1.ExtractAll(Path.GetDirectoryName(Path.GetFullPath(localFileName)), Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
             }
-            UnzipArchiveEnded();
+            if (UnzipArchiveEnded != null) UnzipArchiveEnded();
         }
 
         private static void unzipProgress_Handler(object sender, ReadProgressEventArgs e)
         {
             if (e.CurrentEntry != null)
             {
-                UnzipProgress(e.CurrentEntry.FileName, e.BytesTransferred, e.TotalBytesToTransfer);
+                if (UnzipProgress != null) UnzipProgress(e.CurrentEntry.FileName, e.BytesTransferred, e.TotalBytesToTransfer);
             }
         }
     }
