@@ -233,9 +233,12 @@ namespace UpdateLib
 
 		public static void ProcessFallback(string applicationPath, string backupDirectory, string message)
 		{
-			safeCopyApplicationFiles(backupDirectory, Path.GetDirectoryName(applicationPath));
+			if (Directory.Exists(backupDirectory))
+			{
+				safeCopyApplicationFiles(backupDirectory, Path.GetDirectoryName(applicationPath));
 
-			Directory.Delete(backupDirectory);
+				Directory.Delete(backupDirectory);
+			}
 
 			string zipArchivePath = Path.Combine(Path.GetDirectoryName(applicationPath), zipArchiveName);
 			if (File.Exists(zipArchivePath))
