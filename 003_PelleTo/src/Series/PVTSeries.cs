@@ -4,8 +4,8 @@ using TradingCoreLib;
 namespace PelleTo.Series
 {
     /// <summary>
-    /// Price-volume trend. The total lives in this field, so candles must be computed in order from
-    /// the start.
+    /// Price-volume trend. Each value adds to the one stored for the candle before, so a candle
+    /// computed again, or a run from the start, counts each candle once.
     /// </summary>
     class PVTSeries : ISeriesNode
     {
@@ -16,7 +16,9 @@ namespace PelleTo.Series
             Candle ret = new Candle(parentdata[index]);
 
             if (index > 0)
-                PVTValue = (parentdata[index].Close - parentdata[index - 1].Close) / parentdata[index - 1].Close * ret.Volume + PVTValue;
+                PVTValue = (parentdata[index].Close - parentdata[index - 1].Close) / parentdata[index - 1].Close * ret.Volume + data[index - 1].Close;
+            else
+                PVTValue = 0;
 
             ret.ToClose(PVTValue);
             return ret;
