@@ -29,10 +29,10 @@ namespace PelleTo.Series
         {
             Candle res = new Candle(parentdata[index]);
 
-            // The window starts at index-MPeriod, clamped to 0, and excludes the current candle
-            // once index >= MPeriod.
-            int m = index - MPeriod >= 0 ? index - MPeriod : 0;
-            int max = Math.Min(m + MPeriod, parentdata.Count);
+            // The window starts at index-MPeriod+1, clamped to 0, and ends at index, as in
+            // Tenkan.
+            int m = index - MPeriod + 1 >= 0 ? index - MPeriod + 1 : 0;
+            int max = Math.Min(index + 1, parentdata.Count);
 
             double low = parentdata[m].Low;
             double high = parentdata[m].High;
