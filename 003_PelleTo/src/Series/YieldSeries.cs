@@ -59,7 +59,7 @@ namespace PelleTo.Series
         public override Candle F(List<Candle> parentdata, int index)
         {
             _yield = 0.0;
-            foreach (TradesRecord t in trades.Where(t => t.TradeTime >= parentdata.First().BeginTime && t.TradeTime <= parentdata[index].EndTime))
+            foreach (TradesRecord t in trades.Where(t => t.TradeTime >= parentdata.First().BeginTime && t.TradeTime < parentdata[index].EndTime))
             {
                 var profit = (parentdata[index].Close - t.Price) * t.Quantity;
                 // Any side other than "B" counts as a sell and subtracts. With no matching trades
@@ -99,7 +99,7 @@ namespace PelleTo.Series
         public override Candle F(List<Candle> parentdata, int index)
         {
             _yield = 0.0;
-            foreach (TradesRecord t in trades.Where(t => t.TradeTime >= parentdata.First().BeginTime && t.TradeTime <= parentdata[index].EndTime))
+            foreach (TradesRecord t in trades.Where(t => t.TradeTime >= parentdata.First().BeginTime && t.TradeTime < parentdata[index].EndTime))
             {
                 var profit = (parentdata[index].Close - t.Price) * t.Quantity;
                 _yield += t.Buysell == "B" ? profit : -profit;
