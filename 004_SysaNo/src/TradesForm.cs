@@ -325,6 +325,13 @@ namespace SysaNo
 
         private void TradesForm_FormClosed(object sender, FormClosedEventArgs e)
         {
+            if (connection != null)
+                connection.evhAccountAssigned -= onAccountAssigned;
+            if (updateTimer != null)
+            {
+                updateTimer.Stop();
+                updateTimer.Dispose();
+            }
         }
 
         private void TradesForm_FormClosing(object sender, FormClosingEventArgs e)
