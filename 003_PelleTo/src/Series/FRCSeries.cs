@@ -14,11 +14,6 @@ namespace PelleTo.Series
         MovingAvaregeType type;
         int period;
 
-        /// <summary>
-        /// Holds the average from the last call.
-        /// </summary>
-        double prevMA;
-
         public FRCSeries()
         {
             IsOHLCEnabled = false;
@@ -45,8 +40,6 @@ namespace PelleTo.Series
                 // result is 500.
                 fr = res.Volume * (GetOHLC(MA.F(parentdata, index)) - MA.F(parentdata, index - 1).Close);
             }
-
-            prevMA = MA.F(parentdata, index).Close;
 
             res.ToClose(fr);
             return res;
