@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SuiteTests
 {
-    // The rules candles and history requests rest on (005_TradingCoreLib, 001_JALNEREX).
+    // The rules candles and history requests rest on (TradingCoreLib, JALNEREX).
     public class TradingCoreTests
     {
         [Fact]

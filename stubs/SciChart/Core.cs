@@ -1,5 +1,5 @@
 // Stand-in for the chart component Abt.Controls.SciChart (not served here): ranges, hit-test
-// results and coordinate calculators of its root and Numerics namespaces, as 003_PelleTo uses them.
+// results and coordinate calculators of its root and Numerics namespaces, as PelleTo uses them.
 // It draws nothing; it keeps values and points and raises the events PelleTo waits for.
 using System;
 using System.ComponentModel;

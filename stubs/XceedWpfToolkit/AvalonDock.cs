@@ -1,5 +1,5 @@
 // Stand-in for the namespaces of Xceed.Wpf.AvalonDock.
-// 003_PelleTo names its namespaces in using lines only (AFastChartCommon/GridSplitterCollapseMode.cs)
+// PelleTo names its namespaces in using lines only (AFastChartCommon/GridSplitterCollapseMode.cs)
 // and uses none of its types; a namespace exists for C# only if it holds a type, hence one
 // placeholder type in each.
 namespace Xceed.Wpf.AvalonDock.Layout

@@ -1,5 +1,5 @@
 // Stand-in for the WPF toolkit of namespace Xceed.Wpf.Toolkit (not served here).
-// Only what 003_PelleTo uses: ColorPicker, IntegerUpDown and ColorItem, reachable from XAML
+// Only what PelleTo uses: ColorPicker, IntegerUpDown and ColorItem, reachable from XAML
 // through the toolkit's XAML namespace. ColorPicker is a drop-down of its AvailableColors and
 // IntegerUpDown a text box that takes whole numbers.
 using System.Collections.ObjectModel;

@@ -1,4 +1,4 @@
-// Stand-in for the candle history server of 001_JALNEREX's HistoryProvider. It answers from a file
+// Stand-in for the candle history server of JALNEREX's HistoryProvider. It answers from a file
 // of one-minute candles (lines "board;ticker;yyyy-MM-dd HH:mm;open;high;low;close;volume", "#"
 // starts a comment), aggregated to the asked time frame in minutes, for the asked period; an
 // unknown board or ticker gives an empty list.

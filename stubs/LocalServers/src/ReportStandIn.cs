@@ -1,4 +1,4 @@
-// Stand-in for the report endpoint of 002_BrataTiaApplicationMessaging (error reports and
+// Stand-in for the report endpoint of BrataTia.ApplicationMessaging (error reports and
 // feedback). A message whose hash (MD5 of application + description) is right is appended to the
 // reports file, one block per message; any other is refused with 400.
 using System;

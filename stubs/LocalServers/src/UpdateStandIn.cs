@@ -1,4 +1,4 @@
-// Stand-in for the update server (protocol 1.0 of 006_UpdateLib's UpdateInfoDownloader). It serves
+// Stand-in for the update server (protocol 1.0 of UpdateLib's UpdateInfoDownloader). It serves
 // the releases laid out in its folder: updates/<application>/<version>/changes.txt (lines
 // "added: text", "fixed: text" or "removed: text") and updates/<application>/<version>/files/ (the
 // release's files as they lie in the application's folder). The last version is the highest
