@@ -635,7 +635,7 @@ namespace SysaNo
             // bound to it would be repainted from there. invalidateGrid rebinds it on each change.
             DataView dv;
             lock (tbl.GetData().Rows.SyncRoot)
-                dv = new DataView(tbl.GetData().Copy());
+                dv = positionsView(tbl.GetData().Copy());
             dataGridPositions.DataSource = dv;
 
             if (dt.Rows.Count > 0)
@@ -645,14 +645,20 @@ namespace SysaNo
             bt_rubdoll.Visible = connection.ICB;
 
             Utils.setupGridHeaders(dataGridPositions, positionsVisibleCols, positionsCaptions);
-            if (tbl.GetData().Columns.Contains("ACCCODE")) {
-                // Only rows whose ACCCODE is empty or 0 are shown.
-                dv.RowFilter = "ACCCODE=''" + " OR ACCCODE=0";
-            }
 
             tbl.evhAddRow += delegate (object s, TableDataEventArgs e) { invalidateGrid(dataGridPositions); };
             tbl.evhUpdateRow += delegate(object s, TableDataEventArgs e) { invalidateGrid(dataGridPositions); };
             tbl.evhClearData += delegate(object s, TableDataEventArgs e) { invalidateGrid(dataGridPositions); };
+        }
+
+        private static DataView positionsView(DataTable dt)
+        {
+            DataView dv = new DataView(dt);
+            if (dt.Columns.Contains("ACCCODE")) {
+                // Only rows whose ACCCODE is empty or 0 are shown.
+                dv.RowFilter = "ACCCODE=''" + " OR ACCCODE=0";
+            }
+            return dv;
         }
 
         bool roubles = false;
@@ -694,21 +700,13 @@ namespace SysaNo
                         if (dc.ColumnName != "USDRATE")
                             dt.Rows[0][dc.ColumnName] = dt_risk.Rows[0][dc.ColumnName];
 
-                    DataView dv = new DataView(dt);
-                    if (dt.Columns.Contains("ACCCODE")) {
-                        dv.RowFilter = "ACCCODE=''" + " OR ACCCODE=0";
-                    }
-                    dataGridPositions.DataSource = dv;
+                    dataGridPositions.DataSource = positionsView(dt);
                     Utils.setupGridHeaders(dataGridPositions, positionsVisibleCols, positionsCaptions);
                 } else {
                     Table tbl_pos = connection.Slot.LookupTable("POSITIONS");
                     DataTable dt_pos = tbl_pos.GetData().Copy();
 
-                    DataView dv_pos = new DataView(dt_pos);
-                    if (dt_pos.Columns.Contains("ACCCODE")) {
-                        dv_pos.RowFilter = "ACCCODE=''" + " OR ACCCODE=0";
-                    }
-                    dataGridPositions.DataSource = dv_pos;
+                    dataGridPositions.DataSource = positionsView(dt_pos);
                     Utils.setupGridHeaders(dataGridPositions, positionsVisibleCols, positionsCaptions);
                 }
 
