@@ -40,8 +40,8 @@ namespace SuiteTests
         public Terminal()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Profile);
-            // Started from its own folder, as users start it: UpdateManager loads updater/updateLib.dll from there.
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            // Started from another folder, as a shortcut may start it: UpdateManager still finds updater/updateLib.dll.
+            Environment.CurrentDirectory = Path.GetTempPath();
             Directory.CreateDirectory(Path.Combine(Profile, "servers", "updates", "af", typeof(Program).Assembly.GetName().Version.ToString()));
             Http = new HttpStandIn(Path.Combine(Profile, "servers"), new Uri(System.Configuration.ConfigurationManager.AppSettings["updateServerUrl"]).Port);
             Http.Start();

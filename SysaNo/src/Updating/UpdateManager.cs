@@ -92,9 +92,8 @@ namespace SysaNo.Updating
         /// </summary>
         static UpdateManager()
         {
-            // A relative path resolves against the current directory, not the executable's folder.
-            // LaunchUpdate builds its path from the executable's folder instead.
-            updateLibraryAssembly = Assembly.LoadFrom(updateLibraryPath);
+            // Taken from the program's folder, whatever the current directory.
+            updateLibraryAssembly = Assembly.LoadFrom(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, updateLibraryPath));
 
             updateInfoDownloaderType = updateLibraryAssembly.GetType(updateDownloaderClassName, true, true);
             changelogType = updateLibraryAssembly.GetType(changelogClassName, true, true);
