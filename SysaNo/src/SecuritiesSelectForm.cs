@@ -94,21 +94,29 @@ namespace SysaNo
 			BoardInfo selBoard = comboBoard.SelectedItem as BoardInfo;
 
 			filteredSource.Clear();
-			foreach (KeyValuePair<string, SecurityInfo> kvp in connection.Securities.dict)
+			connection.Securities.rwLocker.EnterReadLock();
+			try
 			{
-				SecurityInfo si = kvp.Value;
-
-				// Выбираем инструменты из нужного режима или все.
-				if (selBoard == null || si.secBoard == selBoard.boardId)
+				foreach (KeyValuePair<string, SecurityInfo> kvp in connection.Securities.dict)
 				{
-					// Убираем уже выбранные инструменты.
-					if (selectedSecurities.Find(ssi => (ssi.SecBoard == si.secBoard) && (ssi.SecCode == si.secCode)) == null)
+					SecurityInfo si = kvp.Value;
+
+					// Выбираем инструменты из нужного режима или все.
+					if (selBoard == null || si.secBoard == selBoard.boardId)
 					{
-						// Tag keeps the SecurityInfo, so adding can build a SelectedSecurityInfo
-						// from the visible row.
-						filteredSource.Add(new ListViewItem(new string[] { si.secBoard.Trim(), si.secCode.Trim(), si.shortName.Trim(), si.secName.Trim() }) { Tag = si });
+						// Убираем уже выбранные инструменты.
+						if (selectedSecurities.Find(ssi => (ssi.SecBoard == si.secBoard) && (ssi.SecCode == si.secCode)) == null)
+						{
+							// Tag keeps the SecurityInfo, so adding can build a SelectedSecurityInfo
+							// from the visible row.
+							filteredSource.Add(new ListViewItem(new string[] { si.secBoard.Trim(), si.secCode.Trim(), si.shortName.Trim(), si.secName.Trim() }) { Tag = si });
+						}
 					}
 				}
+			}
+			finally
+			{
+				connection.Securities.rwLocker.ExitReadLock();
 			}
 
 			// Сортируем по правилам пользователя.
@@ -166,13 +174,21 @@ namespace SysaNo
 			string s = textBoxSec.Text.ToUpper();
 
 			filteredSource.Clear();
-			foreach (KeyValuePair<string, SecurityInfo> kvp in connection.Securities.dict)
+			connection.Securities.rwLocker.EnterReadLock();
+			try
 			{
-				SecurityInfo si = kvp.Value;
+				foreach (KeyValuePair<string, SecurityInfo> kvp in connection.Securities.dict)
+				{
+					SecurityInfo si = kvp.Value;
 
-				if ((si.shortName.ToUpper().Contains(s) || si.secCode.ToUpper().Contains(s))
-					&& selectedSecurities.Find(ssi => (ssi.SecBoard == si.secBoard) && (ssi.SecCode == si.secCode)) == null)
-					filteredSource.Add(new ListViewItem(new string[] { si.secBoard.Trim(), si.secCode.Trim(), si.shortName.Trim(), si.secName.Trim() }) { Tag = si });
+					if ((si.shortName.ToUpper().Contains(s) || si.secCode.ToUpper().Contains(s))
+						&& selectedSecurities.Find(ssi => (ssi.SecBoard == si.secBoard) && (ssi.SecCode == si.secCode)) == null)
+						filteredSource.Add(new ListViewItem(new string[] { si.secBoard.Trim(), si.secCode.Trim(), si.shortName.Trim(), si.secName.Trim() }) { Tag = si });
+				}
+			}
+			finally
+			{
+				connection.Securities.rwLocker.ExitReadLock();
 			}
 
 			// Сортируем по правилам пользователя.

@@ -87,15 +87,15 @@ namespace SysaNo
             return secBoard + ":" + secCode;
         }
         /// <summary>
-        /// Reads the dictionary without taking rwLocker; an unknown instrument prints with
+        /// Looks the instrument up under the read lock; an unknown instrument prints with
         /// whole-number formatting.
         /// </summary>
         public string formatPrice(string secBoard, string secCode, double price)
         {
-            string key = keyFor(secBoard, secCode);
-            if(dict.ContainsKey(key))
+            SecurityInfo sec_info = getSecInfo(secBoard, secCode);
+            if(sec_info != null)
             {
-                return price.ToString( dict[ key ].priceFormat, Config.instance.appearance.NumberFormatInfo );
+                return price.ToString( sec_info.priceFormat, Config.instance.appearance.NumberFormatInfo );
             }
             return price.ToString( SecurityInfo.defPriceFormat, Config.instance.appearance.NumberFormatInfo );
         }
@@ -122,8 +122,8 @@ namespace SysaNo
             return sec_info;
         }
         /// <summary>
-        /// Adds the entry under the write lock, then fills it after releasing the lock, so a reader
-        /// can get an entry whose fields are not set yet.
+        /// Adds and fills the entry under the write lock, so a reader never gets an entry whose
+        /// fields are not set yet.
         /// </summary>
         public void onAddOrUpdateSecuritiesRow( object sender, TableDataEventArgs e )
         {
@@ -144,12 +144,12 @@ namespace SysaNo
                     sec_info = new SecurityInfo();
                     dict.Add(key, sec_info);
                 }
+                sec_info.FillFromDataRow(row);
             }
             finally
             {
                 rwLocker.ExitWriteLock();
             }
-            sec_info.FillFromDataRow(row);
             // The ticker map key has no separator, unlike keyFor; TryAdd keeps the first short
             // name for a key.
             Connection.SecUIDtoTicker.TryAdd(sec_info.secBoard + sec_info.secCode, sec_info.shortName);
